@@ -1,0 +1,74 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using melbeVo;
+
+namespace AssetBundles
+{
+    public class AssetBundleLoadLevelOP : AssetBundleOP
+    {
+        protected bool m_IsAdditive;
+        protected string m_DownloadingError;
+
+        public AssetBundleLoadLevelOP(string assetbundleName, string levelName, bool isAdditive)
+        {
+            m_AssetBundleName = assetbundleName;
+            m_LevelName = levelName;
+            m_IsAdditive = isAdditive;
+        }
+
+        public override bool Update()
+        {
+            // Once the additive request exists, Update returns false.
+            if (m_levlRequest != null)
+            {
+                DebugTool.LogCyan("  m_levlRequest is null " + m_AssetBundleName + "    " + m_LevelName);
+
+                return false;
+            }
+
+            bool reslut = false;
+
+            AssetBundleVO bundle = AssetBundleManager.GetBundle(m_AssetBundleName, out m_DownloadingError);
+            if (bundle != null)
+            {
+                if (m_IsAdditive)
+                {
+                    // Only the additive path sets m_levlRequest, so IsDone is true only for
+                    // additive loads.
+                    m_levlRequest = SceneManager.LoadSceneAsync(m_LevelName, LoadSceneMode.Additive);
+                    reslut = true;
+                }
+                else
+                {
+                    //0910 修改启用异步加载
+                    SceneLoadMgr.instance.GotoScene(m_LevelName, delegate ()
+                    {
+                        DebugTool.LogPurple("   场景加载完成  " + m_LevelName);
+                        reslut = true;
+                    });
+                }
+            }
+            else
+            {
+                // With no bundle, Update returns true and keeps the operation updating.
+                reslut = true;
+            }
+
+            return reslut;
+        }
+
+        public override bool IsDone()
+        {
+            if (m_levlRequest == null || m_DownloadingError != null)
+                return false;
+
+            return m_levlRequest.isDone;
+        }
+
+        public override T GetAsset<T>()
+        {
+            // A scene load yields no asset.
+            return default(T);
+        }
+    }
+}

@@ -122,7 +122,7 @@ namespace AssetBundles
         {
             //2017-7-28 第一步，记录下平台名称。然后获取AssetBundle的资源根路径。
             Utility.m_Platform = platformName_;
-            string platformName = Utility.GetPlaformName();
+            string platformName = Utility.GetPlatformName();
             // The base URL always ends with "/" because bundle names are appended to it directly.
             // The manifest bundle itself is named after the platform.
             if (s_isNative)

@@ -3,23 +3,23 @@ using UnityEngine;
 namespace AssetBundles
 {
 	/// <summary>
-	/// Class that holds the configured output path for AssetBundles.
+	/// Class that holds the platform whose AssetBundles are loaded.
 	/// </summary>
 	public class Utility
 	{
 		/// <summary>
-		/// Null until assigned elsewhere; GetPlatformName returns it unchanged, so callers may
-		/// receive null.
+		/// Set by AssetBundleManager.InitManager; null until then. The platform's manifest bundle
+		/// is named after it.
 		/// </summary>
-		internal static string AssetBundlesOutputPath=null;
+		internal static string m_Platform=null;
 
 		/// <summary>
-		/// Gets the configured AssetBundle output path.
+		/// Gets the platform InitManager set.
 		/// </summary>
-		/// <returns>The AssetBundle output path.</returns>
+		/// <returns>The platform name.</returns>
 		internal static string GetPlatformName()
 		{
-			return AssetBundlesOutputPath;
+			return m_Platform;
 		}
 	}
 }

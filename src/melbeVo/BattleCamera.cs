@@ -1,5 +1,4 @@
 using UnityEngine;
-using calvador;
 using LitJson;
 
 namespace melbeVo

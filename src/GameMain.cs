@@ -1,0 +1,22 @@
+using UnityEngine;
+using melbeVo;
+using AssetBundles;
+
+/// <summary>
+/// 游戏入口: the first scene holds it; it keeps the framework's per-frame work running.
+/// </summary>
+public class GameMain : MonoBehaviour
+{
+    void Awake()
+    {
+        gameObject.AddComponent<DontRemove>();
+        AssetBundleManager.setCoroutine(gameObject.AddComponent<SCoroutine>());
+    }
+
+    void Update()
+    {
+        TimerMgr.Update();
+        FrameAction.Update();
+        AssetBundleManager.Updated();
+    }
+}

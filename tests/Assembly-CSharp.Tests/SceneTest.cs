@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Reflection;
+using AssetBundles;
 using UnityEngine;
 using Xunit;
 
@@ -23,9 +26,52 @@ namespace Tests
             main.AddComponent<GameMain>();
         }
 
+        string m_dir;
+
         public void Dispose()
         {
             EngineHost.Reset();
+            if (m_dir != null)
+            {
+                Directory.Delete(m_dir, true);
+            }
+        }
+
+        /// <summary>A folder of this test's own, deleted after it.</summary>
+        protected string Dir
+        {
+            get { return m_dir ?? (m_dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName); }
+        }
+
+        /// <summary>Writes a bundle under Dir: a zip of entries given as name, text pairs.</summary>
+        protected string WriteBundle(string path, params string[] entries)
+        {
+            string file = Path.Combine(Dir, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using (ZipArchive zip = ZipFile.Open(file, ZipArchiveMode.Create))
+            {
+                for (int i = 0; i < entries.Length; i += 2)
+                {
+                    using (StreamWriter w = new StreamWriter(zip.CreateEntry(entries[i]).Open()))
+                    {
+                        w.Write(entries[i + 1]);
+                    }
+                }
+            }
+            return file;
+        }
+
+        /// <summary>
+        /// Starts the bundle manager from the local folder Dir/platform, whose manifest bundle lists
+        /// the given lines ("name: dependencies"), and runs frames until the manifest is read.
+        /// </summary>
+        protected void StartLocalBundles(string platform, params string[] manifestLines)
+        {
+            WriteBundle(platform + "/" + platform, "AssetBundleManifest", string.Join("\n", manifestLines));
+            AssetBundleManager.setNative(true);
+            AssetBundleManager.m_getStreamingAssetPath = Dir;
+            AssetBundleManager.StartCoroutine(AssetBundleManager.InitManager(platform), "");
+            Run(0.1f);
         }
 
         /// <summary>Runs frames of dt until that much time has passed.</summary>

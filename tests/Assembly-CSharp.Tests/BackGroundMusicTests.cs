@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Reflection;
 using AssetBundles;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -7,6 +9,12 @@ namespace Tests
 {
     public class BackGroundMusicTests : SceneTest
     {
+        // BackGroundMusic's private caches: effectDic (sources by key) and BGMDic (clips by name).
+        static IDictionary Dic(string field)
+        {
+            return (IDictionary)typeof(BackGroundMusic).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        }
+
         // A bundle "sound" holding the entries bgm and hit, loaded.
         void LoadSoundBundle()
         {
@@ -86,6 +94,99 @@ namespace Tests
             Assert.True(src.isPlaying);
             music.StopBgSound();
             Assert.False(src.isPlaying);
+        }
+
+        [Fact]
+        public void EffectsFromABundlePlayOnceOnASourcePerRotatingKey()
+        {
+            LoadSoundBundle();
+            GameObject gun = new GameObject("gun");
+            int loaded = 0;
+            BackGroundMusic.PreLoadEffectSoundFromBundle("sound", "hit", () => loaded++);
+            Run(0.1f);
+            AudioClip hit = (AudioClip)Dic("BGMDic")["hit"];
+            BackGroundMusic.PlayEffectSoundFromBundle(gun, "sound", "hit", 0.5f);
+            AudioSource first = (AudioSource)Dic("effectDic")["gun0"];
+            Assert.Same(hit, first.oneShotClip);
+            Assert.Equal(0.5f, first.oneShotVolume);
+
+            BackGroundMusic.PlayEffectSoundFromBundle(gun, "sound", "bgm", 0.8f, () => loaded++);
+            AudioSource second = (AudioSource)Dic("effectDic")["gun1"];
+            Assert.Null(second.oneShotClip);
+            Run(0.1f);
+            Assert.Equal("bgm", second.oneShotClip.name);
+            Assert.Equal(2, loaded);
+            for (int i = 0; i < 4; i++)
+            {
+                BackGroundMusic.PlayEffectSoundFromBundle(gun, "sound", "hit");
+            }
+            Assert.Equal(5, Dic("effectDic").Count);
+            Assert.Equal(5, gun.GetComponentsInChildren<AudioSource>().Length);
+        }
+
+        [Fact]
+        public void EffectsFromAClipAndAPathPlayAtVolOrSilent()
+        {
+            GameObject door = new GameObject("door");
+            AudioClip clip = Resources.Load<AudioClip>("Sound/bgm");
+            BackGroundMusic.PlayEffectSound(door, clip, 0.6f);
+            AudioSource src0 = (AudioSource)Dic("effectDic")["door0"];
+            Assert.Same(clip, src0.oneShotClip);
+            Assert.Equal(0.6f, src0.oneShotVolume);
+            for (int i = 0; i < 3; i++)
+            {
+                BackGroundMusic.PlayEffectSound(door, "Sound/hit", 0.4f);
+            }
+            Assert.Equal(2, Dic("effectDic").Count);
+            Assert.Equal("hit", src0.oneShotClip.name);
+            Assert.Equal(0.4f, src0.oneShotVolume);
+
+            BackGroundMusic.silenceEffectSound = true;
+            BackGroundMusic.PlayEffectSound(door, clip, 0.6f, false);
+            BackGroundMusic.PlayEffectSound(door, "Sound/hit", 0.4f);
+            Assert.Equal(0f, ((AudioSource)Dic("effectDic")["door"]).oneShotVolume);
+            Assert.Equal(0f, src0.oneShotVolume);
+        }
+
+        [Fact]
+        public void EffectControlsGoByTheBareObjectName()
+        {
+            LoadSoundBundle();
+            AudioClip clip = Resources.Load<AudioClip>("Sound/hit");
+            BackGroundMusic.PreLoadEffectSoundFromBundle("sound", "hit");
+            BackGroundMusic.SettingBgMusic(clip);
+            Run(0.1f);
+            GameObject a = new GameObject("a"), b = new GameObject("b");
+            BackGroundMusic.PlayEffectSound(a, clip, 0.5f, false);
+            BackGroundMusic.PlayEffectSound(b, clip, 0.5f, false);
+            AudioSource sa = (AudioSource)Dic("effectDic")["a"], sb = (AudioSource)Dic("effectDic")["b"];
+            BackGroundMusic.silenceEffectSound = true;
+            Assert.True(sa.volume == 0f && sb.volume == 0f);
+            BackGroundMusic.instance.SetEffectSoundVol(a, 0.2f);
+            Assert.Equal(0f, sa.volume);
+            BackGroundMusic.silenceEffectSound = false;
+            Assert.True(sa.volume == 0.8f && sb.volume == 0.8f);
+            BackGroundMusic.instance.SetEffectSoundVol(a, 0.2f);
+            Assert.True(sa.volume == 0.2f && sb.volume == 0.8f);
+
+            BackGroundMusic.PauseEffectSound(a, true);
+            Assert.True(!sa.isPlaying && sb.isPlaying);
+            BackGroundMusic.PauseEffectSound(a, false);
+            Assert.True(sa.isPlaying);
+            BackGroundMusic.PauseEffectAllSound(true);
+            Assert.True(!sa.isPlaying && !sb.isPlaying);
+            BackGroundMusic.PauseEffectAllSound(false);
+            Assert.True(sa.isPlaying && sb.isPlaying);
+
+            BackGroundMusic.DisPoseEffectSound(a);
+            EngineHost.Frame(0.02f);
+            Assert.True(sa == null && sb != null);
+            Assert.False(Dic("effectDic").Contains("a"));
+            Assert.Single(Dic("BGMDic"));
+            BackGroundMusic.CleanEffectSoundDic();
+            EngineHost.Frame(0.02f);
+            Assert.True(sb == null);
+            Assert.Equal(0, Dic("effectDic").Count + Dic("BGMDic").Count);
         }
     }
 }

@@ -162,9 +162,10 @@ public class Memory
 
         int size = dst.Length;
         IntPtr buffer = Marshal.AllocHGlobal(size);
-        src = new byte[size];
+        Marshal.Copy(src, 0, buffer, size);
 
-        Marshal.Copy(buffer, src, 0, size);
+        Marshal.Copy(buffer, dst, 0, size);
+        Marshal.FreeHGlobal(buffer);
 
     }
     /// <summary>

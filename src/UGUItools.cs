@@ -175,7 +175,7 @@ public class UGUItools
         {
             Transform forceTran = GameObject.Find(forceTrueTargetTransform).transform;
             //强制开开启
-            foreach (Image img in tran.GetComponentsInChildren<Image>())
+            foreach (Image img in forceTran.GetComponentsInChildren<Image>())
             {
                 img.raycastTarget = true;
             }

@@ -139,6 +139,16 @@ namespace Tests
         }
 
         [Fact]
+        public void RaycastEnableForcesOnlyTheNamedTransformOn()
+        {
+            Image panel = MakeImage("Panel"), keep = MakeImage("Keep", panel.gameObject), inner = MakeImage("Inner", keep.gameObject);
+            UGUItools.RaycastEnable(panel.transform, false, "Keep");
+            Assert.False(panel.raycastTarget);
+            Assert.True(keep.raycastTarget);
+            Assert.True(inner.raycastTarget);
+        }
+
+        [Fact]
         public void WorldPositionMapsOntoTheCanvas()
         {
             Camera cam = new GameObject("Camera").AddComponent<Camera>();

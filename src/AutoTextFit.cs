@@ -113,7 +113,8 @@ public class AutoTextFit : AutoTextFitBase
         }
         this.setWords(content, delegate
         {
-            if (!fixeable)
+            // Only a titled box has msgBox to place its parts from; a small box's buttons are not moved.
+            if (!fixeable && this.msgBox != null)
             {
                 //适配标题栏
                 if (this.title != null)

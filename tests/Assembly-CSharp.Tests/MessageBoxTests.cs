@@ -4,9 +4,10 @@ using Xunit;
 
 namespace Tests
 {
-    static class Ui
+    public abstract class UiSceneTest : SceneTest
     {
-        public static T Make<T>(string n, Component parent = null) where T : Component
+        // a new object under parent, carrying T
+        protected static T Make<T>(string n, Component parent = null) where T : Component
         {
             GameObject go = new GameObject(n);
             if (parent != null)
@@ -17,12 +18,12 @@ namespace Tests
         }
     }
 
-    public class MessageBoxTests : SceneTest
+    public class MessageBoxTests : UiSceneTest
     {
         // a box as a scene holds it: an Image over a Text carrying AutoTextFit
         static AutoTextFit Box(Image bg)
         {
-            Text text = Ui.Make<Text>("label", bg);
+            Text text = Make<Text>("label", bg);
             AutoTextFit fit = text.gameObject.AddComponent<AutoTextFit>();
             fit.InitData(text);
             fit.bgs[0] = bg;
@@ -32,9 +33,9 @@ namespace Tests
         [Fact]
         public void SmallBoxTypesSizesAndHides()
         {
-            Image bg = Ui.Make<Image>("msgBox");
+            Image bg = Make<Image>("msgBox");
             AutoTextFit fit = Box(bg);
-            fit.confirmBtn = Ui.Make<RectTransform>("ok", bg);
+            fit.confirmBtn = Make<RectTransform>("ok", bg);
             int ended = 0;
             fit.UpdateMSG("Hello", 0, endCall: () => ended++);
             Run(0.06f);
@@ -53,7 +54,7 @@ namespace Tests
         [Fact]
         public void SmallBoxCapsOrFixesWidthOrKeepsSize()
         {
-            Image wide = Ui.Make<Image>("a"), now = Ui.Make<Image>("b"), kept = Ui.Make<Image>("c");
+            Image wide = Make<Image>("a"), now = Make<Image>("b"), kept = Make<Image>("c");
             AutoTextFit b = Box(now), c = Box(kept);
             Box(wide).UpdateMSG(new string('x', 70), 0);
             b.UpdateMSG("Hi", 0, false);
@@ -69,11 +70,11 @@ namespace Tests
         [Fact]
         public void TitledBoxPlacesPartsStaysAndResets()
         {
-            Image top = Ui.Make<Image>("msgPanel");
-            RectTransform big = Ui.Make<RectTransform>("msgBox_big", top);
-            AutoTextFit fit = Box(Ui.Make<Image>("bg", top));
-            fit.close = Ui.Make<RectTransform>("close", big);
-            fit.confirmBtn = Ui.Make<RectTransform>("ok", big);
+            Image top = Make<Image>("msgPanel");
+            RectTransform big = Make<RectTransform>("msgBox_big", top);
+            AutoTextFit fit = Box(Make<Image>("bg", top));
+            fit.close = Make<RectTransform>("close", big);
+            fit.confirmBtn = Make<RectTransform>("ok", big);
             fit.close.sizeDelta = new Vector2(60, 60);
             fit.confirmBtn.sizeDelta = new Vector2(100, 40);
             fit.UpdateMSG("Hello", 1);

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class NoticeFlowTests : SceneTest
+    public class NoticeFlowTests : UiSceneTest
     {
         class Notice : INoticeVO
         {
@@ -18,9 +18,9 @@ namespace Tests
         NoticeFlow Bar()
         {
             NoticeFlow.noticeFinish = () => m_finished++;
-            m_bar = Ui.Make<Image>("notice");
-            m_text = Ui.Make<Text>("uv_oldGameno", m_bar);
-            Ui.Make<Image>("img_notice", m_bar);
+            m_bar = Make<Image>("notice");
+            m_text = Make<Text>("uv_oldGameno", m_bar);
+            Make<Image>("img_notice", m_bar);
             return m_bar.gameObject.AddComponent<NoticeFlow>();
         }
 

@@ -4,13 +4,13 @@ using Xunit;
 
 namespace Tests
 {
-    public class SpriteAnimationTests : SceneTest
+    public class SpriteAnimationTests : UiSceneTest
     {
         static readonly string[] s_abc = { "anim/a", "anim/b", "anim/c" };
 
         static AnimationClass Anim()
         {
-            AnimationClass a = Ui.Make<Image>("anim").gameObject.AddComponent<AnimationClass>();
+            AnimationClass a = Make<Image>("anim").gameObject.AddComponent<AnimationClass>();
             EngineHost.Frame(0.02f);
             return a;
         }
@@ -74,7 +74,7 @@ namespace Tests
         [Fact]
         public void SheetPlaysInReadingOrderOnce()
         {
-            Image img = Ui.Make<Image>("fx");
+            Image img = Make<Image>("fx");
             int ends = 0;
             // 8x4 in 4 columns and 2 rows: 2x2 cells, the top row first
             UGUItools.playSprite("anim/sheet", img, new Vector2(4, 2), Vector2.zero, Vector2.zero, 10, true, () => ends++);
@@ -88,7 +88,7 @@ namespace Tests
         [Fact]
         public void TextureSheetLoopsRangeUntilStopped()
         {
-            Image img = Ui.Make<Image>("fx");
+            Image img = Make<Image>("fx");
             int ends = 0;
             UGUItools.playSprite(UGUItools.loadUniqueTex("anim/sheet"), img, new Vector2(4, 2), new Vector2(1, 2), Vector2.zero, 10, false, () => ends++);
             Assert.Equal("2,2 4,2 2,2 4,2", Cells(img, 12));

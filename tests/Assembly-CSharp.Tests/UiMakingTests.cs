@@ -5,15 +5,15 @@ using Xunit;
 
 namespace Tests
 {
-    public class UiMakingTests : SceneTest
+    public class UiMakingTests : UiSceneTest
     {
         [Fact]
         public void PrefabMadeUnderParentAndFound()
         {
-            Image panel = Ui.Make<Image>("panel");
+            Image panel = Make<Image>("panel");
             panel.rectTransform.sizeDelta = new Vector2(300, 200);
-            Image prefab = Ui.Make<Image>("win");
-            Ui.Make<Text>("label", Ui.Make<RectTransform>("body", prefab));
+            Image prefab = Make<Image>("win");
+            Make<Text>("label", Make<RectTransform>("body", prefab));
             EngineHost.SetResource("ui/win", prefab.gameObject);
             GameObject win = UGUItools.CreateCompByPrefab("ui/win", panel.gameObject, true, true);
             Rect r = win.GetComponent<RectTransform>().rect;
@@ -28,7 +28,7 @@ namespace Tests
             GameObject parent = new GameObject("p");
             parent.transform.localPosition = new Vector3(10, 0, 0);
             parent.transform.localScale = new Vector3(2, 2, 2);
-            Image pre = Ui.Make<Image>("pre");
+            Image pre = Make<Image>("pre");
             pre.raycastTarget = false;
             pre.transform.localPosition = new Vector3(4, 0, 0);
             EngineHost.SetResource("ui/pre", pre.gameObject);
@@ -48,16 +48,16 @@ namespace Tests
         {
             GameObject holder = new GameObject("h");
             holder.transform.localPosition = new Vector3(100, 0, 0);
-            NoticeFlow view = Ui.Make<NoticeFlow>("v");
+            NoticeFlow view = Make<NoticeFlow>("v");
             UGUItools.addChild(view, holder);
             Assert.True(view.transform.parent == holder.transform && view.transform.localPosition.x == 0);
-            RectTransform a = Ui.Make<RectTransform>("a", view), b = Ui.Make<RectTransform>("b", view);
+            RectTransform a = Make<RectTransform>("a", view), b = Make<RectTransform>("b", view);
             UGUItools.CleanChildren(view, "b");
             EngineHost.Frame(0.02f);
             Assert.True(b == null && view.transform.childCount == 1);
             UGUItools.DetachAllChildren(view);
             Assert.True(a.parent == null && a != null);
-            Ui.Make<RectTransform>("x", holder.transform);
+            Make<RectTransform>("x", holder.transform);
             UGUItools.CleanChildren(holder.transform);
             EngineHost.Frame(0.02f);
             Assert.True(view == null && holder.transform.childCount == 0);
@@ -69,7 +69,7 @@ namespace Tests
             Canvas root = UGUItools.createRootCanvas();
             foreach (string n in new[] { "upCanvas", "midCanvas", "downCanvas" })
             {
-                Ui.Make<RectTransform>(n, root);
+                Make<RectTransform>(n, root);
             }
             EventSystem es = UGUItools.createRootEventSystem();
             Assert.True(es == EventSystem.current && es.GetComponent<StandaloneInputModule>() != null);
@@ -80,7 +80,7 @@ namespace Tests
         [Fact]
         public void CanvasModeCacheAndMissing()
         {
-            Camera cam = Ui.Make<Camera>("cam");
+            Camera cam = Make<Camera>("cam");
             Canvas w = UGUItools.createRootCanvas(RenderMode.WorldSpace, 3, 0, Vector2.one, 0, 0, 50, 100, "World");
             Assert.True(w.worldCamera == cam && w.planeDistance == 0.4f && w.GetComponent<CanvasScaler>().dynamicPixelsPerUnit == 50);
             // found once, then kept until CleanCanvasSign

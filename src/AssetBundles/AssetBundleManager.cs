@@ -337,7 +337,7 @@ namespace AssetBundles
             DebugTool.LogYellow("s_fullManifests资源包加载redio" + curAllowResLen);
             for (int i = 0; i < AssetBundleLoadManifestOP.s_fullManifests.Length; i++)
             {
-                LoadAssetBundleInternal(AssetBundleLoadManifestOP.s_fullManifests[i], false);
+                LoadAssetBundle(AssetBundleLoadManifestOP.s_fullManifests[i]);
             }
         }
 
@@ -375,7 +375,7 @@ namespace AssetBundles
                 var item = AssetBundleLoadManifestOP.s_fullManifests[i];
                 if (s_allowedBundleNames != null && s_allowedBundleNames.Contains(item))
                 {
-                    LoadAssetBundleInternal(item, false);
+                    LoadAssetBundle(item);
                 }
                 else
                 {

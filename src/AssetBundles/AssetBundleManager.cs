@@ -688,7 +688,7 @@ namespace AssetBundles
         private static void DownloadBundler()
         {
 
-            List<string> keysToRemove = new List<string>();
+            List<string> keysToRemove = mDownloadOKBundles;
             // Downloads run one at a time. The next name is dequeued only after
             // selfDownloadingBundle has been cleared by the error or done branch below.
             if (string.IsNullOrEmpty(selfDownloadingBundle) && mDownloadQueue.Count > 0)
@@ -819,7 +819,7 @@ namespace AssetBundles
         static void DelExist(List<string> list)
         {
             // Each name listed here has its download entry removed and disposed. A name with no
-            // entry is skipped.
+            // entry is skipped. The list is then emptied, so a bundle loaded again keeps its entry.
             for (int i = 0; i < list.Count; i++)
             {
                 string currentItem = list[i];
@@ -834,6 +834,7 @@ namespace AssetBundles
                     }
                 }
             }
+            list.Clear();
             // The index advances only when an operation is kept, so RemoveAt does not skip the
             // next element. An operation stays listed for as long as its Update returns true.
             for (int i = 0; i < m_InProgressOperations.Count;)

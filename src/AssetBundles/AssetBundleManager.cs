@@ -249,7 +249,7 @@ namespace AssetBundles
             {
                 var dependency = dependencies[i];
                 //如果ab包多个检测到 放回error的资源检查错误信息是否存在在进度汇报列表中
-                if (m_DownloadingErrors.TryGetValue(assetBundleName, out error))
+                if (m_DownloadingErrors.TryGetValue(dependency, out error))
                 {
                     DebugTool.LogError("加载依赖" + dependency + "有错");
                     return bundle;

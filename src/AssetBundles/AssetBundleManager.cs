@@ -249,7 +249,7 @@ namespace AssetBundles
             {
                 var dependency = dependencies[i];
                 //如果ab包多个检测到 放回error的资源检查错误信息是否存在在进度汇报列表中
-                if (m_DownloadingErrors.TryGetValue(assetBundleName, out error))
+                if (m_DownloadingErrors.TryGetValue(dependency, out error))
                 {
                     DebugTool.LogError("加载依赖" + dependency + "有错");
                     return bundle;
@@ -337,7 +337,7 @@ namespace AssetBundles
             DebugTool.LogYellow("s_fullManifests资源包加载redio" + curAllowResLen);
             for (int i = 0; i < AssetBundleLoadManifestOP.s_fullManifests.Length; i++)
             {
-                LoadAssetBundleInternal(AssetBundleLoadManifestOP.s_fullManifests[i], false);
+                LoadAssetBundle(AssetBundleLoadManifestOP.s_fullManifests[i]);
             }
         }
 
@@ -375,7 +375,7 @@ namespace AssetBundles
                 var item = AssetBundleLoadManifestOP.s_fullManifests[i];
                 if (s_allowedBundleNames != null && s_allowedBundleNames.Contains(item))
                 {
-                    LoadAssetBundleInternal(item, false);
+                    LoadAssetBundle(item);
                 }
                 else
                 {
@@ -688,7 +688,7 @@ namespace AssetBundles
         private static void DownloadBundler()
         {
 
-            List<string> keysToRemove = new List<string>();
+            List<string> keysToRemove = mDownloadOKBundles;
             // Downloads run one at a time. The next name is dequeued only after
             // selfDownloadingBundle has been cleared by the error or done branch below.
             if (string.IsNullOrEmpty(selfDownloadingBundle) && mDownloadQueue.Count > 0)
@@ -819,7 +819,7 @@ namespace AssetBundles
         static void DelExist(List<string> list)
         {
             // Each name listed here has its download entry removed and disposed. A name with no
-            // entry is skipped.
+            // entry is skipped. The list is then emptied, so a bundle loaded again keeps its entry.
             for (int i = 0; i < list.Count; i++)
             {
                 string currentItem = list[i];
@@ -834,6 +834,7 @@ namespace AssetBundles
                     }
                 }
             }
+            list.Clear();
             // The index advances only when an operation is kept, so RemoveAt does not skip the
             // next element. An operation stays listed for as long as its Update returns true.
             for (int i = 0; i < m_InProgressOperations.Count;)

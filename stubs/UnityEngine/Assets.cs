@@ -277,8 +277,15 @@ namespace UnityEngine
         public Texture2D lightmapNear { get; set; }
     }
 
+    /// <summary>As in Unity, lightmaps gives a copy: an edited array counts once assigned back.</summary>
     public sealed class LightmapSettings : Object
     {
-        public static LightmapData[] lightmaps { get; set; } = new LightmapData[0];
+        static LightmapData[] s_Lightmaps = new LightmapData[0];
+
+        public static LightmapData[] lightmaps
+        {
+            get { return (LightmapData[])s_Lightmaps.Clone(); }
+            set { s_Lightmaps = (LightmapData[])value.Clone(); }
+        }
     }
 }

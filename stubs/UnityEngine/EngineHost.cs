@@ -91,15 +91,20 @@ namespace UnityEngine
         /// <summary>Puts an object where Resources.Load finds it; a GameObject leaves the scene, as a prefab.</summary>
         public static void SetResource(string path, Object asset)
         {
-            GameObject go = asset as GameObject;
-            if (go != null)
+            if (asset is GameObject)
             {
-                foreach (Transform t in go.GetComponentsInChildren<Transform>())
-                {
-                    t.gameObject.m_IsAsset = true;
-                }
+                MarkAsset(((GameObject)asset).transform);
             }
             Resources.s_Assets[path] = asset;
+        }
+
+        static void MarkAsset(Transform t)
+        {
+            t.gameObject.m_IsAsset = true;
+            foreach (Transform child in t.m_Children)
+            {
+                MarkAsset(child);
+            }
         }
 
         internal static void Register(GameObject go)

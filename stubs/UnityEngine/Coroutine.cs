@@ -46,7 +46,6 @@ namespace UnityEngine
         double m_ResumeAt;
         int m_LastFrame;
         internal bool m_Finished;
-        bool m_Done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -82,7 +81,7 @@ namespace UnityEngine
             if (m_Wait is Coroutine)
             {
                 Coroutine co = (Coroutine)m_Wait;
-                return co.m_Done || co.m_Finished;
+                return co.m_Finished;
             }
             if (m_Wait is AsyncOperation)
             {
@@ -113,7 +112,6 @@ namespace UnityEngine
                     m_Stack.Pop();
                     if (m_Stack.Count == 0)
                     {
-                        m_Done = true;
                         m_Finished = true;
                         return;
                     }

@@ -116,7 +116,7 @@ namespace UnityEngine
             {
                 return go.CloneTree();
             }
-            Object copy = (Object)original.MemberwiseClone();
+            Object copy = original.CopyFields();
             copy.m_Name = original.name + "(Clone)";
             return copy;
         }

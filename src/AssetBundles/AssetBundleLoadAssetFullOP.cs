@@ -27,7 +27,7 @@ namespace AssetBundles
 
             // Returns false once the load request is started; true means the bundle is not ready
             // yet or failed, so keep updating.
-            if (string.IsNullOrEmpty(m_DownloadingError))
+            if (bundle != null && string.IsNullOrEmpty(m_DownloadingError))
             {
                 try
                 {

@@ -663,6 +663,7 @@ namespace AssetBundles
                 DebugTool.LogCyan(assetBundleName + ":已无人引用，卸载它->");
                 //移除对应该包的映射
                 m_LoadedAssetBundles.Remove(assetBundleName);
+                s_LoadingBundles.Remove(assetBundleName);
                 //ab包的一次卸载
                 bundle.m_AssetBundle.Unload(false);
 

@@ -22,12 +22,16 @@ namespace Tests
         [Fact]
         public void LoadsAssets()
         {
-            Download("ui", "hello.txt", "hi", "click.wav", "");
+            // asked for while ui and its dependency are still on their way
+            WriteBundle("Linux/ui", "hello.txt", "hi", "click.wav", "");
+            WriteBundle("Linux/common", "x", "");
+            StartLocalBundles("Linux", "ui: common", "common");
+            AssetBundleManager.LoadAllAssetsBundlePackage(new List<string> { "ui" });
             AssetBundleOP got = null;
             AssetBundleManager.StartCoroutine(AssetBundleManager.CoroutineLoadAsset("ui", "hello", typeof(TextAsset), op => got = op), "");
             AudioClip clip = null;
             UGUItools.LoadAssetByAssetBundle<AudioClip>("ui", "click", c => clip = c);
-            Run(0.06f);
+            Run(0.1f);
             Assert.Equal("hi", got.GetAsset<TextAsset>().text);
             Assert.Equal("click", clip.name);
         }

@@ -166,6 +166,7 @@ namespace Tests
             AssetBundleManager.LoadAllAssetsBundlePackage(ac);
             Run(0.06f);
             Assert.NotNull(Get("c"));
+            Assert.NotNull(Get("a"));
         }
 
         [Fact]

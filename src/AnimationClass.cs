@@ -143,7 +143,7 @@ public class AnimationClass : MonoBehaviour
     /// <param name="m_isloop"></param>
     public void SwitchAnimation(float m_speed, System.String[] name, bool m_isloop)
     {
-        StopCoroutine(StartAnimateion());
+        StopAllCoroutines();
         Ini(m_speed, name, m_isloop);
         isplaying = true;
         isStoping = false;
@@ -165,7 +165,7 @@ public class AnimationClass : MonoBehaviour
     /// </summary>
     public void DestoryAnimation()
     {
-        StopCoroutine(StartAnimateion());
+        StopAllCoroutines();
         for (int i = 0; i < count; i++)
         {
             m_spr[i] = null;

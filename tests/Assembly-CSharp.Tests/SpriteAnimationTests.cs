@@ -45,13 +45,14 @@ namespace Tests
             Assert.Equal("aaa", Shown(a, 3));
             a.Start(0.1f, s_abc, true);
             Assert.Equal("bc", Shown(a, 2));
-            a.Stop();
-            Run(0.2f);
-            a.SwitchAnimation(0.1f, new[] { "anim/c", "anim/a" }, false);
-            Assert.Equal("caa", Shown(a, 3));
+            // switched and destroyed while playing: one runner goes on
+            a.SwitchAnimation(0.1f, new[] { "anim/c", "anim/a", "anim/b" }, true);
+            Assert.Equal("cabc", Shown(a, 4));
             a.DestoryAnimation();
             Assert.False(a.GetComponent<Image>().enabled);
             Assert.Null(a.m_spr[0]);
+            a.Start(0.1f, s_abc, true);
+            Assert.Equal("abca", Shown(a, 4));
         }
 
         // the cells shown over frames of 0.05 s, by corner

@@ -725,6 +725,10 @@ public class UGUItools
         {
 		    _combSource_rowFirst.Clear ();
         }
+        if (_combSource_colFirst != null)
+        {
+            _combSource_colFirst.Clear();
+        }
     }
     //播放序列帧--Texture2D
     public static void playSprite(Texture2D tex, Image image, Vector2 rowCol, Vector2 fromToIndex, Vector2 offset, float frameSpeed = 1f, bool oneTime = false, CallBack callback = null)

@@ -96,6 +96,10 @@ namespace Tests
             Assert.Equal(2, ends);
             UGUItools.stopSprite(img);
             Assert.Equal("", Cells(img, 6));
+            // the next sheet is cut afresh
+            UGUItools.playSprite(UGUItools.loadUniqueTex("anim/sheet"), img, new Vector2(2, 1), Vector2.zero, Vector2.zero);
+            EngineHost.Frame(0.05f);
+            Assert.Equal(4, img.sprite.rect.width);
         }
     }
 }

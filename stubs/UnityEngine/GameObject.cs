@@ -245,27 +245,42 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    object value = f.GetValue(copy);
-                    Object mapped;
-                    if (value is Object && map.TryGetValue((Object)value, out mapped))
-                    {
-                        f.SetValue(copy, mapped);
-                    }
-                    else if (value is Array && typeof(Object).IsAssignableFrom(value.GetType().GetElementType()))
-                    {
-                        Array arr = (Array)((Array)value).Clone();
-                        for (int i = 0; i < arr.Length; i++)
-                        {
-                            object item = arr.GetValue(i);
-                            if (item != null && map.TryGetValue((Object)item, out mapped))
-                            {
-                                arr.SetValue(mapped, i);
-                            }
-                        }
-                        f.SetValue(copy, arr);
-                    }
+                    f.SetValue(copy, Remap(f.GetValue(copy), map));
                 }
             }
+        }
+
+        // The value with its Objects repointed, also inside arrays and struct values.
+        static object Remap(object value, Dictionary<Object, Object> map)
+        {
+            Object mapped;
+            if (value is Object && map.TryGetValue((Object)value, out mapped))
+            {
+                return mapped;
+            }
+            if (value is Array && (typeof(Object).IsAssignableFrom(value.GetType().GetElementType()) || IsStruct(value.GetType().GetElementType())))
+            {
+                Array arr = (Array)((Array)value).Clone();
+                for (int i = 0; i < arr.Length; i++)
+                {
+                    arr.SetValue(Remap(arr.GetValue(i), map), i);
+                }
+                return arr;
+            }
+            if (value != null && IsStruct(value.GetType()))
+            {
+                // the boxed copy takes the repointed fields
+                foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    f.SetValue(value, Remap(f.GetValue(value), map));
+                }
+            }
+            return value;
+        }
+
+        static bool IsStruct(Type t)
+        {
+            return t.IsValueType && !t.IsPrimitive && !t.IsEnum;
         }
     }
 }

@@ -51,15 +51,21 @@ namespace Tests
             Texture2D scene = new Texture2D(4, 4), far = new Texture2D(4, 4), near = new Texture2D(4, 4);
             LightmapSettings.lightmaps = new[] { new LightmapData { lightmapFar = scene } };
             RendererInfo r0 = Info(0, 0.5f), r1 = Info(1, 0.25f);
-            Prefab(new[] { far, scene }, new[] { near }, r0, r1);
+            MyPrefabLightmapData asset = Prefab(new[] { far, scene }, new[] { near }, r0, r1);
+            r0.renderer.transform.SetParent(asset.transform, false);
+            r1.renderer.transform.SetParent(asset.transform, false);
+            EngineHost.SetResource("shed", asset.gameObject);
+            RendererInfo[] infos = ((GameObject)Object.Instantiate(Resources.Load("shed"))).GetComponent<MyPrefabLightmapData>().m_RendererInfo;
             Run(0.1f);
             LightmapData[] maps = LightmapSettings.lightmaps;
             Assert.Equal(2, maps.Length);
             Assert.Same(far, maps[1].lightmapFar);
             Assert.Same(near, maps[1].lightmapNear);
-            Assert.Equal(1, r0.renderer.lightmapIndex);
-            Assert.Equal(0, r1.renderer.lightmapIndex);
-            Assert.Equal(0.25f, r1.renderer.lightmapScaleOffset.z);
+            Assert.Equal(1, infos[0].renderer.lightmapIndex);
+            Assert.Equal(0, infos[1].renderer.lightmapIndex);
+            Assert.Equal(0.25f, infos[1].renderer.lightmapScaleOffset.z);
+            // the prefab asset's own renderers are left as they were
+            Assert.Equal(-1, r0.renderer.lightmapIndex);
         }
 
         [Fact]

@@ -68,6 +68,10 @@ namespace UnityEngine
             foreach (GameObject go in s_Objects)
             {
                 go.m_Destroyed = true;
+                foreach (Component c in go.m_Components)
+                {
+                    c.m_Destroyed = true;
+                }
             }
             s_Objects.Clear();
             s_PendingDestroy.Clear();

@@ -42,6 +42,9 @@ namespace Tests
             SceneManager.LoadSceneAsync("next", LoadSceneMode.Single);
             EngineHost.Frame(0.02f);
             Assert.True(music != null && src.isPlaying);
+            // the host clears the scene: the player kept in a static is gone with it
+            EngineHost.Reset();
+            Assert.True(BackGroundMusic.instance == null && src == null);
         }
 
         [Fact]

@@ -50,7 +50,7 @@ namespace UnityEngine
             {
                 asset = png ? Sprite.FromTexture(Texture2D.FromPng(file, name)) : null;
             }
-            else if (type == typeof(Texture2D) || type == typeof(Texture) || (type == typeof(Object) && png))
+            else if (type == typeof(Texture2D) || (type == typeof(Object) && png))
             {
                 asset = png ? Texture2D.FromPng(file, name) : null;
             }
@@ -166,13 +166,11 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite s = new Sprite();
-            s.texture = texture;
             s.rect = rect;
             return s;
         }

@@ -156,7 +156,7 @@ namespace UnityEngine
             this.url = url;
             try
             {
-                if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+                if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
                 {
                     using (HttpClient client = new HttpClient())
                     using (HttpResponseMessage response = client.Send(new HttpRequestMessage(HttpMethod.Get, url)))

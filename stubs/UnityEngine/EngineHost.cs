@@ -235,10 +235,6 @@ namespace UnityEngine
                 comp.gameObject.m_Components.Remove(comp);
                 comp.m_Destroyed = true;
             }
-            else if (comp == null)
-            {
-                obj.m_Destroyed = true;
-            }
         }
 
         static void Collect(GameObject go, List<Component> all)
@@ -252,13 +248,9 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            if (routine == null)
-            {
-                throw new NullReferenceException("routine is null");
-            }
             if (!owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("StartCoroutine: " + owner.name + " is inactive");
                 return null;
             }
             Coroutine co = new Coroutine(owner, routine);

@@ -77,15 +77,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if (go == null && target is Component)
-            {
-                go = ((Component)target).gameObject;
-            }
-            if (go != null)
-            {
-                go.m_KeepOnLoad = true;
-            }
+            ((GameObject)target).m_KeepOnLoad = true;
         }
 
         public static T Instantiate<T>(T original) where T : Object
@@ -109,16 +101,9 @@ namespace UnityEngine
         {
             if (IsNull(original))
             {
-                throw new ArgumentException("The Object you want to instantiate is null.");
+                throw new ArgumentException("Instantiate: no original");
             }
-            GameObject go = original as GameObject;
-            if (go != null)
-            {
-                return go.CloneTree();
-            }
-            Object copy = original.CopyFields();
-            copy.m_Name = original.name + "(Clone)";
-            return copy;
+            return ((GameObject)original).CloneTree();
         }
 
         internal Object CopyFields()

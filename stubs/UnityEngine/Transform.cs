@@ -190,7 +190,6 @@ namespace UnityEngine
         public Vector2 pivot
         {
             get { return m_Pivot; }
-            set { m_Pivot = value; }
         }
 
         public Vector2 sizeDelta

@@ -50,9 +50,6 @@ namespace UnityEngine.UI
             canvasRenderer.SetAlpha(alpha);
         }
 
-        public virtual void SetNativeSize()
-        {
-        }
     }
 
     public class MaskableGraphic : Graphic
@@ -73,7 +70,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>sizeDelta becomes the shown sprite's rect size.</summary>
-        public override void SetNativeSize()
+        public void SetNativeSize()
         {
             Sprite shown = overrideSprite;
             if (shown != null)
@@ -111,10 +108,7 @@ namespace UnityEngine.UI
     {
         public enum Transition
         {
-            None = 0,
             ColorTint = 1,
-            SpriteSwap = 2,
-            Animation = 3,
         }
 
         public Transition transition { get; set; }
@@ -129,15 +123,11 @@ namespace UnityEngine.UI
         public enum ScaleMode
         {
             ConstantPixelSize,
-            ScaleWithScreenSize,
-            ConstantPhysicalSize,
         }
 
         public enum ScreenMatchMode
         {
             MatchWidthOrHeight,
-            Expand,
-            Shrink,
         }
 
         public ScaleMode uiScaleMode { get; set; }
@@ -214,11 +204,7 @@ namespace UnityEngine.EventSystems
     {
     }
 
-    public class BaseEventData
-    {
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public PointerEventData(EventSystem eventSystem)
         {
@@ -237,16 +223,12 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject { get; private set; }
     }
 
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }

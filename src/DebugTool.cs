@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 日志工具: writes to Unity's console, the coloured ones in a rich-text colour tag.
+/// Writes to Unity's console, the coloured ones in a rich-text colour tag.
 /// </summary>
 public static class DebugTool
 {

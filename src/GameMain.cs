@@ -3,7 +3,7 @@ using melbeVo;
 using AssetBundles;
 
 /// <summary>
-/// 游戏入口: the first scene holds it; it keeps the framework's per-frame work running.
+/// The start: the first scene holds it; it keeps the framework's per-frame work running.
 /// </summary>
 public class GameMain : MonoBehaviour
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// 界面数据接口: the data a view is given through InitData.
+/// The data a view is given through InitData.
 /// </summary>
 public interface IData
 {

@@ -31,7 +31,7 @@ namespace melbeVo
     }
 
     /// <summary>
-    /// 事件中心: listeners by event type, called in the order added.
+    /// Listeners by event type, called in the order added.
     /// </summary>
     public class Facade
     {
@@ -48,15 +48,6 @@ namespace melbeVo
                 m_listeners.Add(type, list);
             }
             list.Add(listener);
-        }
-
-        public void RemoveEventListener(string type, CallFn<CEvent> listener)
-        {
-            List<CallFn<CEvent>> list;
-            if (m_listeners.TryGetValue(type, out list))
-            {
-                list.Remove(listener);
-            }
         }
 
         public void DispatchEvent(CEvent e)

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace melbeVo
 {
     /// <summary>
-    /// 协程宿主: AssetBundleManager runs its routines on it.
+    /// AssetBundleManager runs its routines on it.
     /// </summary>
     public class SCoroutine : MonoBehaviour
     {

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace Tool
 {
     /// <summary>
-    /// 计时器: endCall once after time seconds, frameCall every frame until then.
+    /// endCall once after time seconds, frameCall every frame until then.
     /// </summary>
     public class TimerLogic
     {
@@ -20,7 +20,7 @@ namespace Tool
 namespace melbeVo
 {
     /// <summary>
-    /// 计时器管理: GameMain calls Update each frame.
+    /// The timers; GameMain calls Update each frame.
     /// </summary>
     public static class TimerMgr
     {
@@ -96,7 +96,7 @@ namespace melbeVo
     }
 
     /// <summary>
-    /// 帧回调: every registered action runs once each frame.
+    /// Every registered action runs once each frame.
     /// </summary>
     public static class FrameAction
     {

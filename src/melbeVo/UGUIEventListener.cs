@@ -7,7 +7,7 @@ namespace melbeVo
     public delegate void VoidDelegate(GameObject go);
 
     /// <summary>
-    /// 快捷键; Null: 无
+    /// 快捷键
     /// </summary>
     public enum Enum_Key
     {

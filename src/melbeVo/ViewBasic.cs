@@ -12,7 +12,7 @@ namespace melbeVo
     }
 
     /// <summary>
-    /// 界面基类: Unity's messages call the Game* methods.
+    /// Unity's messages call the Game* methods.
     /// </summary>
     public abstract class ViewBasic : MonoBehaviour, IComponentBasic
     {
@@ -44,7 +44,7 @@ namespace melbeVo
         protected abstract void GameOnDestroy();
 
         /// <summary>
-        /// 传入界面数据; a view that takes data overrides it.
+        /// A view that takes data overrides it.
         /// </summary>
         public virtual void InitData(IData data)
         {

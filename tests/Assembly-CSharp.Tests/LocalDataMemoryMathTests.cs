@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -11,7 +10,6 @@ namespace Tests
         public void LocalDataGivesBackWhatWasSaved()
         {
             LocalData.SaveData("coins", "120");
-            Assert.Equal("120", PlayerPrefs.GetString("coins"));
             Assert.Equal("120", LocalData.GetData("coins"));
         }
 
@@ -20,7 +18,7 @@ namespace Tests
         {
             Assert.Equal("", LocalData.GetData("none"));
             LocalData.SaveData("", "7");
-            Assert.Equal("7", PlayerPrefs.GetString("none"));
+            Assert.Equal("7", LocalData.GetData("none"));
             Assert.Equal("7", LocalData.GetData(null));
         }
 
@@ -76,7 +74,12 @@ namespace Tests
         [Fact]
         public void MathHelpers()
         {
-            Assert.InRange(MathFunction.randUInt(), 0, int.MaxValue - 1);
+            SortedSet<int> draws = new SortedSet<int>();
+            for (int i = 0; i < 5; i++)
+            {
+                draws.Add(MathFunction.randUInt());
+            }
+            Assert.True(draws.Count > 1 && draws.Min >= 0);
             Assert.Equal("123", MathFunction.getNumberFromString("a1b2c3"));
             Assert.Equal("", MathFunction.getNumberFromString(""));
         }

@@ -63,12 +63,14 @@ namespace Tests
             column.transform.localRotation = Quaternion.Euler(0, 0, 30);
             Scroller s = column.AddComponent<Scroller>();
             s.destinationAngle = -40;
-            Material m = new Material(Shader.Find("Unlit/Texture"));
+            Shader had = Shader.Find("Unlit/Texture");
+            Material m = new Material(had);
             new GameObject("base2").AddComponent<MeshRenderer>().sharedMaterial = m;
             Mouse(100, true);
             Run(0.1f);
             Assert.Equal(30f, column.transform.eulerAngles.z, 3);
-            Assert.Equal("Unlit/Texture", m.shader.name);
+            // found again by name
+            Assert.True(m.shader != had && m.shader.name == "Unlit/Texture");
             Input.SetAxis("Mouse ScrollWheel", 2);
             Run(0.1f);
             Assert.InRange(s.rt, 32f, 40f);

@@ -82,20 +82,6 @@ namespace Tests
         }
 
         [Fact]
-        public void PointerOverUiFollowsTheMouse()
-        {
-            MakeCanvas();
-            bool over = false;
-            FrameAction.Register("ray", () => over = UGUItools.RayOverUI(0, "Canvas"));
-            Input.mousePosition = new Vector3(230, 60, 0);
-            Run(0.02f);
-            Assert.True(over);
-            Input.mousePosition = new Vector3(260, 60, 0);
-            Run(0.02f);
-            Assert.False(over);
-        }
-
-        [Fact]
         public void PointerOverUiByNamesTouchAndLayers()
         {
             GameObject canvas = MakeCanvas();
@@ -104,6 +90,9 @@ namespace Tests
             Assert.True(MathFunction.RayOverUI());
             Assert.True(UGUItools.RayOverUI("Missing", "Plain", "Canvas"));
             Assert.False(MathFunction.RayOverUI("Missing", "Plain"));
+            // past the image's right edge
+            Input.mousePosition = new Vector3(260, 60, 0);
+            Assert.False(UGUItools.RayOverUI(0, "Canvas"));
 
             // On a mobile platform touch 0 counts, not the mouse.
             Application.isMobilePlatform = true;

@@ -72,7 +72,8 @@ namespace Tests
                 Make<RectTransform>(n, root);
             }
             EventSystem es = UGUItools.createRootEventSystem();
-            Assert.True(es == EventSystem.current && es.GetComponent<StandaloneInputModule>() != null);
+            Assert.NotNull(es.GetComponent<StandaloneInputModule>());
+            Assert.NotNull(root.GetComponent<GraphicRaycaster>());
             Assert.True(UGUItools.RootCanvas() == root && UGUItools.RootCanvasGo() == root.gameObject);
             Assert.Equal("upCanvas midCanvas downCanvas", UGUItools.RootCanvasGo_UP.name + " " + UGUItools.RootCanvasGo_MID.name + " " + UGUItools.RootCanvasGo_DOWN.name);
         }

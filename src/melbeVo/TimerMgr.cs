@@ -56,8 +56,7 @@ namespace melbeVo
 
         static void UnRegister(TimerLogic timer)
         {
-            TimerLogic cur;
-            if (timer.key != null && s_timers.TryGetValue(timer.key, out cur) && cur == timer)
+            if (timer.key != null && IsRegistered(timer))
             {
                 s_timers.Remove(timer.key);
             }

@@ -107,6 +107,7 @@ public class AnimationClass : MonoBehaviour
             {
                 index = 0;
             }
+            isplaying = true;
             playtoogle = true;
         }
 
@@ -120,8 +121,7 @@ public class AnimationClass : MonoBehaviour
     /// <param name="m_loop"></param>
     public void Ini(float m_speed, string[] arr, bool m_loop)
     {
-        // arr may hold at most 40 names, or the load loop goes out of range.
-        m_spr = new Sprite[40];
+        m_spr = new Sprite[arr.Length];
         Debug.Log(arr.Length);
         count = arr.Length;
         for (int i = 0; i < arr.Length; i++)

@@ -52,7 +52,8 @@ public class NoticeFlow : ViewBasic
             if (this.content != null)
             {
                 // A zero-duration fade restores full alpha after the previous notice faded out.
-                boomtip.CrossFadeAlpha(1, 0, false);
+                if (boomtip != null)
+                    boomtip.CrossFadeAlpha(1, 0, false);
                 bg.CrossFadeAlpha(1, 0, false);
                 content.CrossFadeAlpha(1, 0, false);
                 //边框不消失
@@ -124,7 +125,8 @@ public class NoticeFlow : ViewBasic
     {
         // The random key keeps this timer apart from other fades.
         string nodelaykey = "random" + UnityEngine.Random.Range(0f, 1f);
-        boomtip.CrossFadeAlpha(0, 0.3f, false);
+        if (boomtip != null)
+            boomtip.CrossFadeAlpha(0, 0.3f, false);
         bg.CrossFadeAlpha(0, 0.3f, false);
         content.CrossFadeAlpha(0, 0.3f, false);
         TimerMgr.Register(nodelaykey, 0.3f, delegate

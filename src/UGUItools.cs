@@ -19,8 +19,6 @@ public class UGUItools
     public const string Path_img = "";
     #endregion
     #region source 序列
-    static List<Sprite> _combSource_rowFirst;  //预存储的 合成序列图片
-    static List<Sprite> _combSource_colFirst;  //预存储的 合成序列图片
     #endregion
 
 
@@ -469,10 +467,10 @@ public class UGUItools
             // overrideSprite takes precedence over sprite on the Image. A new centre-pivot sprite
             // is created on every call.
             img.overrideSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-        }
 
-        img.transform.localScale = Vector3.one;
-        img.SetNativeSize();
+            img.transform.localScale = Vector3.one;
+            img.SetNativeSize();
+        }
     }
     /// <summary>
     /// 贴图转图片
@@ -615,10 +613,8 @@ public class UGUItools
     public static void playSprite(string sourcePath, Image image, Vector2 rowCol, Vector2 fromToIndex, Vector2 offset,float frameSpeed = 1f, bool oneTime = false, CallBack callback = null)
     {
 
-        if (_combSource_rowFirst == null)
-        {
-            _combSource_rowFirst = new List<Sprite>();
-        }
+        // Each call cuts its own frames, so images that play at once keep their own.
+        List<Sprite> _combSource_rowFirst = new List<Sprite>();  //合成序列图片
         int index = (int)fromToIndex.x;
         float ootime = 1;
         int row = (int)rowCol.y;
@@ -626,8 +622,6 @@ public class UGUItools
 
         var image_texture = loadUniqueTex(sourcePath);
         var i = 0;
-        // The list is only filled while it is empty, so the grid from the first call is reused
-        // until stopSprite clears it.
         if (_combSource_rowFirst.Count <= 0)
         {
             for (int _row = 0; _row < row; _row++)
@@ -720,25 +714,13 @@ public class UGUItools
     public static void stopSprite(Image image)
     {
         FrameAction.UnRegister(image.name);
-
-        if (_combSource_rowFirst != null)
-        {
-		    _combSource_rowFirst.Clear ();
-        }
-        if (_combSource_colFirst != null)
-        {
-            _combSource_colFirst.Clear();
-        }
     }
     //播放序列帧--Texture2D
     public static void playSprite(Texture2D tex, Image image, Vector2 rowCol, Vector2 fromToIndex, Vector2 offset, float frameSpeed = 1f, bool oneTime = false, CallBack callback = null)
     {
         try
         {
-            if (_combSource_colFirst == null)
-            {
-                _combSource_colFirst = new List<Sprite>();
-            }
+            List<Sprite> _combSource_colFirst = new List<Sprite>();  //合成序列图片
             int index = (int)fromToIndex.x;
             float ootime = 1;
             int row = (int)rowCol.y;
@@ -752,9 +734,8 @@ public class UGUItools
                 {
                     for (int _col = col - 1; _col >= 0; _col--)
                     {
-                        // Same grid slicing and ordering as the path-based overload, here kept in
-                        // the column-first list. Any exception during setup is logged instead of
-                        // thrown.
+                        // Same grid slicing and ordering as the path-based overload. Any exception
+                        // during setup is logged instead of thrown.
                         Rect t_rect = new Rect((tex.width + (int)offset.x) / col * _col, (tex.height + (int)offset.y) / row * _row,
 
                             (tex.width + (int)offset.x) / col
@@ -1027,9 +1008,8 @@ public class UGUItools
 
         if (Input.touchCount > 0)
         {
-            // A finger held still is in the Stationary phase, so it returns false here even though
-            // the mouse branch reports a held button.
-            if (Input.GetTouch(0).phase == TouchPhase.Moved)
+            // A finger held still is in the Stationary phase, and counts as held like the mouse button.
+            if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(0).phase == TouchPhase.Stationary)
             {
                 return true;
             }
@@ -1047,11 +1027,11 @@ public class UGUItools
     /// <param name="canvasName">Canvas name.</param>
     public static bool RayOverUI(int pointID = 0, string CanvasName = CANVAS, params string[] specifyLayer)
     {
+        // Given layers hold for this call alone; without them the default mask is used.
+        int layerMask = _layerMask;
         if (specifyLayer.Length > 0)
         {
-            // This overwrites the shared static mask, so every later call without layers uses
-            // these layers too.
-            _layerMask = LayerMask.GetMask(specifyLayer);
+            layerMask = LayerMask.GetMask(specifyLayer);
         }
 
         PointerEventData PointerData = new PointerEventData(EventSystem.current);
@@ -1097,7 +1077,7 @@ public class UGUItools
         for (int i = 0; i < _List_Canvas.Count; i++)
         {
             //找出指定layer
-            if (_layerMask == (_layerMask | 1 << _List_Canvas[i].gameObject.layer))
+            if (layerMask == (layerMask | 1 << _List_Canvas[i].gameObject.layer))
             {
                 return true;
             }
@@ -1114,8 +1094,8 @@ public class UGUItools
         }
         for (int i = 0; i < canvasNames.Length; i++)
         {
-            // Each canvas is tested with pointer 0 and the current shared mask. The loop stops at
-            // the first hit.
+            // Each canvas is tested with pointer 0 and the default mask. The loop stops at the
+            // first hit.
             if (RayOverUI(0, canvasNames[i]))
                 return true;
         }

@@ -15,12 +15,15 @@ namespace Tests
         Text m_text;
         Image m_bar;
 
-        NoticeFlow Bar()
+        NoticeFlow Bar(bool tip = true)
         {
             NoticeFlow.noticeFinish = () => m_finished++;
             m_bar = Make<Image>("notice");
             m_text = Make<Text>("uv_oldGameno", m_bar);
-            Make<Image>("img_notice", m_bar);
+            if (tip)
+            {
+                Make<Image>("img_notice", m_bar);
+            }
             return m_bar.gameObject.AddComponent<NoticeFlow>();
         }
 
@@ -43,7 +46,8 @@ namespace Tests
         public void LongNoticeScrollsAndNullIsRefused()
         {
             string msg = "0123456789abcdefghijklmnopqrstuvwxyzABCD";
-            NoticeFlow flow = Bar();
+            // a bar without its img_notice tip
+            NoticeFlow flow = Bar(false);
             flow.InitData(new Notice { content = msg });
             flow.InitData(null);
             EngineHost.Frame(0.02f);

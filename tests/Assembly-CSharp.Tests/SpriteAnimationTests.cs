@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -33,6 +34,10 @@ namespace Tests
             AnimationClass a = Anim();
             a.Start(0.1f, s_abc, false);
             Assert.Equal("abccc", Shown(a, 5));
+            // more than 40 frames
+            a.SwitchAnimation(0.1f, Enumerable.Repeat("anim/a", 40).Append("anim/b").ToArray(), false);
+            Run(4.2f);
+            Assert.Equal("b", a.GetComponent<Image>().sprite.name);
         }
 
         [Fact]
@@ -43,6 +48,8 @@ namespace Tests
             Assert.Equal("abca", Shown(a, 4));
             a.Stop();
             Assert.Equal("aaa", Shown(a, 3));
+            // resumed twice: the second call finds it playing
+            a.Start(0.1f, s_abc, true);
             a.Start(0.1f, s_abc, true);
             Assert.Equal("bc", Shown(a, 2));
             // switched and destroyed while playing: one runner goes on
@@ -84,6 +91,11 @@ namespace Tests
             UGUItools.playSprite("anim/sheet", img, new Vector2(2, 1), Vector2.zero, Vector2.zero);
             EngineHost.Frame(0.05f);
             Assert.Equal(4, img.sprite.rect.width);
+            // another image cuts its own sheet meanwhile, and plays on when the first stops
+            Image other = Make<Image>("fx2");
+            UGUItools.playSprite("anim/sheet", other, new Vector2(4, 2), Vector2.zero, Vector2.zero, 10);
+            UGUItools.stopSprite(img);
+            Assert.Equal("0,2 2,2 4,2", Cells(other, 8));
         }
 
         [Fact]

@@ -101,9 +101,8 @@ namespace Tests
             Input.SetTouches(new Touch { position = new Vector2(200, 100) });
             Assert.True(UGUItools.RayOverUI(0, "Canvas"));
 
-            // Given layers replace the mask, for the later calls too.
+            // Given layers hold for that call alone.
             Assert.False(UGUItools.RayOverUI(0, "Canvas", "UI"));
-            canvas.transform.GetChild(0).gameObject.layer = LayerMask.NameToLayer("UI");
             Assert.True(UGUItools.RayOverUI(0, "Canvas"));
 
             canvas.SetActive(false);
@@ -124,7 +123,7 @@ namespace Tests
                 Input.SetTouches(new Touch { phase = phase });
                 Run(0.02f);
             }
-            Assert.Equal("BI,I,E,B,I,,E,", seen);
+            Assert.Equal("BI,I,E,B,I,I,E,", seen);
         }
 
         [Fact]

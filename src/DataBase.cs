@@ -41,8 +41,7 @@ public class DataBase {
                 // Rows with a repeated id are logged and skipped; the first row with that id wins.
                 if (mdic.ContainsKey(dataList[i].id))
                 {
-                    // id is a string, so this comparison with the integer 0 is never true.
-                    if (dataList[i].id.Equals(0))
+                    if (dataList[i].id.Equals("0"))
                     {
                         Debug.LogError(fileName + "配置有id字段为0，请检查配置" + dataList[i].id);
                     }
@@ -103,7 +102,7 @@ public class DataBase {
 
             if (mdic.ContainsKey(dataList[i].id))
             {
-                if (dataList[i].id.Equals(0))
+                if (dataList[i].id.Equals("0"))
                 {
                     Debug.LogError(fileName + "配置有id字段为0，请检查配置" + dataList[i].id);
                 }

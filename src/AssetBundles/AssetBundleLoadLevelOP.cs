@@ -8,6 +8,7 @@ namespace AssetBundles
     {
         protected bool m_IsAdditive;
         protected string m_DownloadingError;
+        protected bool m_SceneLoaded;
 
         public AssetBundleLoadLevelOP(string assetbundleName, string levelName, bool isAdditive)
         {
@@ -18,7 +19,8 @@ namespace AssetBundles
 
         public override bool Update()
         {
-            // Once the additive request exists, Update returns false.
+            // Once the additive request exists, Update returns false. A single load returns false
+            // at once, and SceneLoadMgr's callback then marks it done.
             if (m_levlRequest != null)
             {
                 DebugTool.LogCyan("  m_levlRequest is null " + m_AssetBundleName + "    " + m_LevelName);
@@ -33,8 +35,6 @@ namespace AssetBundles
             {
                 if (m_IsAdditive)
                 {
-                    // Only the additive path sets m_levlRequest, so IsDone is true only for
-                    // additive loads.
                     m_levlRequest = SceneManager.LoadSceneAsync(m_LevelName, LoadSceneMode.Additive);
                     reslut = true;
                 }
@@ -44,7 +44,7 @@ namespace AssetBundles
                     SceneLoadMgr.instance.GotoScene(m_LevelName, delegate ()
                     {
                         DebugTool.LogPurple("   场景加载完成  " + m_LevelName);
-                        reslut = true;
+                        m_SceneLoaded = true;
                     });
                 }
             }
@@ -59,6 +59,8 @@ namespace AssetBundles
 
         public override bool IsDone()
         {
+            if (m_SceneLoaded)
+                return true;
             if (m_levlRequest == null || m_DownloadingError != null)
                 return false;
 

@@ -12,8 +12,11 @@ namespace AssetBundles
 
         public override bool Update()
         {
-            // Runs the asset load first, which may start a new request.
-            base.Update();
+            // Runs the asset load until it has started a request, then waits on that request.
+            if (m_abRequest == null)
+            {
+                base.Update();
+            }
 
             if (m_abRequest != null && m_abRequest.isDone)
             {

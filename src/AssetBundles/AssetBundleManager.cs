@@ -717,10 +717,11 @@ namespace AssetBundles
                 }
 
                 // A failed bundle is recorded in m_DownloadingErrors, so GetBundle returns null
-                // for it from then on. Clearing the current name lets the queue move on.
+                // for it from then on; a retry that fails again replaces the record. Clearing the
+                // current name lets the queue move on.
                 if (download.error != null)// the AssetBundle could not be loaded
                 {
-                    m_DownloadingErrors.Add(selfDownloadingBundle, string.Format("加载Asset Bundle {0} 失败!!! 地址: {1} 原因: {2} ", selfDownloadingBundle, download.url, download.error));
+                    m_DownloadingErrors[selfDownloadingBundle] = string.Format("加载Asset Bundle {0} 失败!!! 地址: {1} 原因: {2} ", selfDownloadingBundle, download.url, download.error);
                     keysToRemove.Add(selfDownloadingBundle);
                     DebugTool.LogError("下载进度" + " Downloading "
 
@@ -739,7 +740,7 @@ namespace AssetBundles
                     if (download.assetBundle == null)
                     {
                         //true downloaded but not loaded
-                        m_DownloadingErrors.Add(selfDownloadingBundle, string.Format("加载Asset Bundle {0} 失败!!!原因： Bundle填写的路径有问题，或者资源在本地不存在", selfDownloadingBundle));
+                        m_DownloadingErrors[selfDownloadingBundle] = string.Format("加载Asset Bundle {0} 失败!!!原因： Bundle填写的路径有问题，或者资源在本地不存在", selfDownloadingBundle);
                         keysToRemove.Add(selfDownloadingBundle);
                         DebugTool.LogWhite("Downloading Successful!! Not Loaded "
 

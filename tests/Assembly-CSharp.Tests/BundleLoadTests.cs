@@ -70,11 +70,14 @@ namespace Tests
             Assert.Equal(new[] { "Level1" }, EngineHost.LoadedScenes);
             Assert.False(gone == null);
 
-            AssetBundleManager.StartCoroutine(AssetBundleManager.CoroutineLoadScene("scenes", "Level2", false), "");
+            done = false;
+            AssetBundleManager.StartCoroutine(Then(AssetBundleManager.CoroutineLoadScene("scenes", "Level2", false), () => done = true), "");
             EngineHost.Frame(0.02f);
             Assert.True(LoadingScene.isloadingScene);
             EngineHost.Frame(0.02f);
             Assert.False(LoadingScene.isloadingScene);
+            Run(0.04f);
+            Assert.True(done);
             Assert.Equal(new[] { "Level2" }, EngineHost.LoadedScenes);
             Assert.True(gone == null);
             Assert.False(kept == null || main == null);

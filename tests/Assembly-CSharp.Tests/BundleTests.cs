@@ -136,6 +136,10 @@ namespace Tests
             string error;
             Assert.NotNull(AssetBundleManager.GetBundle("a", out error));
             Assert.StartsWith("加载Asset Bundle b 失败", error);
+            // queued again, b fails again and the queue goes on to c
+            AssetBundleManager.LoadAllFullAssetsBundlePackage();
+            Run(0.1f);
+            Assert.Equal(2, EngineHost.Logs.FindAll(l => l.Contains("Not Loaded c")).Count);
         }
 
         [Fact]

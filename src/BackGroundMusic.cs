@@ -216,8 +216,7 @@ public class BackGroundMusic : MonoBehaviour
                     loadedCallback = null;
                 }
 
-                // Add throws if an overlapping load has already stored this name.
-                BGMDic.Add(audioName, audio);
+                BGMDic[audioName] = audio;
 
                 if (sourceSound.clip != null) sourceSound.Stop();
                 sourceSound.loop = loop;
@@ -317,10 +316,11 @@ public class BackGroundMusic : MonoBehaviour
 
         try
         {
-            if (!effectDic.ContainsKey(key))
+            // A source destroyed with its object is replaced.
+            if (!effectDic.ContainsKey(key) || effectDic[key] == null)
             {
                 AudioSource audiosource = obj.AddComponent<AudioSource>();
-                effectDic.Add(key, audiosource);
+                effectDic[key] = audiosource;
             }
             else
             {
@@ -331,6 +331,11 @@ public class BackGroundMusic : MonoBehaviour
                 }
             }
 
+            //检查当前是否开启静音
+            if (silenceEffectSound)
+            {
+                vol = 0f;
+            }
             if (effectDic.ContainsKey(key))
             {
                 AudioSource snd = effectDic[key];
@@ -339,7 +344,6 @@ public class BackGroundMusic : MonoBehaviour
                     AudioClip audio = BGMDic[audioName];
                     if (snd != null && audio != null)
                     {
-                        // This path ignores silenceEffectSound and plays at vol.
                         snd.PlayOneShot(audio, vol);
                         DebugTool.LogCyan("播放音效：" + audio);
                     }
@@ -384,10 +388,10 @@ public class BackGroundMusic : MonoBehaviour
             key = key + speedCount;
             speedCount++;
         }
-        if (!effectDic.ContainsKey(key))
+        if (!effectDic.ContainsKey(key) || effectDic[key] == null)
         {
             AudioSource audiosource = obj.AddComponent<AudioSource>();
-            effectDic.Add(key, audiosource);
+            effectDic[key] = audiosource;
         }
         else
         {
@@ -438,10 +442,10 @@ public class BackGroundMusic : MonoBehaviour
             key = key + speedCount;
             speedCount++;
         }
-        if (!effectDic.ContainsKey(key))
+        if (!effectDic.ContainsKey(key) || effectDic[key] == null)
         {
             AudioSource audiosource = obj.AddComponent<AudioSource>();
-            effectDic.Add(key, audiosource);
+            effectDic[key] = audiosource;
         }
         else
         {
@@ -476,17 +480,15 @@ public class BackGroundMusic : MonoBehaviour
     //暂停音效
     public static void PauseEffectSound(GameObject obj, bool pause)
     {
-        // Looks up the bare object name, so sources created with a suffix are not found, and the
-        // indexer throws if the key is missing.
-        if (effectDic[obj.name] != null)
+        foreach (string key in effectKeysOf(obj))
         {
             if (pause)
             {
-                effectDic[obj.name].Pause();
+                effectDic[key].Pause();
             }
             else
             {
-                effectDic[obj.name].UnPause();
+                effectDic[key].UnPause();
             }
         }
     }
@@ -513,30 +515,45 @@ public class BackGroundMusic : MonoBehaviour
     //销毁音效
     public static void DisPoseEffectSound(GameObject obj)
     {
-        // Only the unsuffixed key is destroyed.
-        if (effectDic.ContainsKey(obj.name))
+        foreach (string key in effectKeysOf(obj))
         {
-            AudioSource snd = effectDic[obj.name];
+            AudioSource snd = effectDic[key];
             snd.Stop();
             Destroy(snd);
-            effectDic.Remove(obj.name);
+            effectDic.Remove(key);
         }
     }
 
     //调节音量
     public void SetEffectSoundVol(GameObject obj, float vol = 0.8f)
     {
-        if (effectDic.ContainsKey(obj.name))
+        foreach (string key in effectKeysOf(obj))
         {
-            AudioSource sds = effectDic[obj.name];
+            AudioSource sds = effectDic[key];
             //静音状态下强制音量为0
             if (silenceEffectSound)
             {
                 sds.volume = 0;
-                return;
+                continue;
             }
             sds.volume = vol;
         }
+    }
+
+    /// <summary>
+    /// The keys of obj's effect sources: its name, with or without the CombinePlay suffix.
+    /// </summary>
+    static List<string> effectKeysOf(GameObject obj)
+    {
+        List<string> keys = new List<string>();
+        foreach (KeyValuePair<string, AudioSource> kv in effectDic)
+        {
+            if (kv.Value != null && kv.Value.gameObject == obj)
+            {
+                keys.Add(kv.Key);
+            }
+        }
+        return keys;
     }
     #endregion
 }

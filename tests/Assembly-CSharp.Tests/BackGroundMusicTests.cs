@@ -125,6 +125,16 @@ namespace Tests
             }
             Assert.Equal(5, Dic("effectDic").Count);
             Assert.Equal(5, gun.GetComponentsInChildren<AudioSource>().Length);
+
+            // a new object of the same name, with effects muted
+            Object.Destroy(gun);
+            EngineHost.Frame(0.02f);
+            GameObject gun2 = new GameObject("gun");
+            BackGroundMusic.silenceEffectSound = true;
+            BackGroundMusic.PlayEffectSoundFromBundle(gun2, "sound", "hit", 0.5f);
+            AudioSource again = gun2.GetComponent<AudioSource>();
+            Assert.Same(hit, again.oneShotClip);
+            Assert.Equal(0f, again.oneShotVolume);
         }
 
         [Fact]
@@ -152,7 +162,7 @@ namespace Tests
         }
 
         [Fact]
-        public void EffectControlsGoByTheBareObjectName()
+        public void EffectControlsReachEachSourceOfTheObject()
         {
             LoadSoundBundle();
             AudioClip clip = Resources.Load<AudioClip>("Sound/hit");
@@ -162,7 +172,9 @@ namespace Tests
             GameObject a = new GameObject("a"), b = new GameObject("b");
             BackGroundMusic.PlayEffectSound(a, clip, 0.5f, false);
             BackGroundMusic.PlayEffectSound(b, clip, 0.5f, false);
-            AudioSource sa = (AudioSource)Dic("effectDic")["a"], sb = (AudioSource)Dic("effectDic")["b"];
+            // and one under a CombinePlay key
+            BackGroundMusic.PlayEffectSound(a, clip, 0.5f);
+            AudioSource sa = (AudioSource)Dic("effectDic")["a"], sb = (AudioSource)Dic("effectDic")["b"], sa0 = (AudioSource)Dic("effectDic")["a0"];
             BackGroundMusic.silenceEffectSound = true;
             Assert.True(sa.volume == 0f && sb.volume == 0f);
             BackGroundMusic.instance.SetEffectSoundVol(a, 0.2f);
@@ -173,9 +185,9 @@ namespace Tests
             Assert.True(sa.volume == 0.2f && sb.volume == 0.8f);
 
             BackGroundMusic.PauseEffectSound(a, true);
-            Assert.True(!sa.isPlaying && sb.isPlaying);
+            Assert.True(!sa.isPlaying && !sa0.isPlaying && sb.isPlaying);
             BackGroundMusic.PauseEffectSound(a, false);
-            Assert.True(sa.isPlaying);
+            Assert.True(sa.isPlaying && sa0.isPlaying);
             BackGroundMusic.PauseEffectAllSound(true);
             Assert.True(!sa.isPlaying && !sb.isPlaying);
             BackGroundMusic.PauseEffectAllSound(false);
@@ -183,8 +195,8 @@ namespace Tests
 
             BackGroundMusic.DisPoseEffectSound(a);
             EngineHost.Frame(0.02f);
-            Assert.True(sa == null && sb != null);
-            Assert.False(Dic("effectDic").Contains("a"));
+            Assert.True(sa == null && sa0 == null && sb != null);
+            Assert.False(Dic("effectDic").Contains("a") || Dic("effectDic").Contains("a0"));
             Assert.Single(Dic("BGMDic"));
             BackGroundMusic.CleanEffectSoundDic();
             EngineHost.Frame(0.02f);

@@ -45,10 +45,10 @@ public class PrefabLightMapReadTool
                 LightmapData item = new LightmapData();
                 item.lightmapFar = obj.m_LightmapFars[farIndex];
                 // Near maps are optional and may be fewer than far maps; missing ones leave
-                // lightmapNear unset.
-                if (i < obj.m_LightmapNears.Length)
+                // lightmapNear unset. The near map comes from the same slot as the far map.
+                if (farIndex < obj.m_LightmapNears.Length)
                 {
-                    item.lightmapNear = obj.m_LightmapNears[i];
+                    item.lightmapNear = obj.m_LightmapNears[farIndex];
                 }
 
                 combinedList.Add(item);

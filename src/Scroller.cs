@@ -105,7 +105,8 @@ public class Scroller : SceneBasic
                 tt = now = Input.mousePosition.y;
             }
 
-            if (Input.GetMouseButton(0) && scrollStart == true)
+            // A press made here keeps the drag going, and its position is followed each frame.
+            if (Input.GetMouseButton(0) && (scrollStart == true || scrollStay == true))
             {
                 scrollStay = true;
                 zScroll = Input.mousePosition.y;

@@ -81,6 +81,11 @@ namespace Tests
             Run(0.1f);
             Assert.Equal(2, LightmapSettings.lightmaps.Length);
             Assert.Equal(0, r1.renderer.lightmapIndex);
+            // started with identy 1: slot 1's far and near maps go together
+            Texture2D near1 = new Texture2D(4, 4);
+            Prefab(new[] { new Texture2D(4, 4), new Texture2D(4, 4) }, new[] { new Texture2D(4, 4), near1 }, Info(0, 0)).identy = 1;
+            Run(0.1f);
+            Assert.Same(near1, LightmapSettings.lightmaps[2].lightmapNear);
         }
     }
 }

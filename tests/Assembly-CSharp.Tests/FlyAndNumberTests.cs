@@ -100,6 +100,13 @@ namespace Tests
             Assert.Equal("346", text.text);
             Run(0.2f, 0.01f);
             Assert.Equal("300", text.text);
+
+            // a second change while the first still counts
+            num.valueTo(100, true, main.GetComponent<GameMain>());
+            Run(0.02f, 0.01f);
+            num.valueTo(50, true, main.GetComponent<GameMain>());
+            Run(0.3f, 0.01f);
+            Assert.Equal("450", text.text);
         }
 
         [Fact]

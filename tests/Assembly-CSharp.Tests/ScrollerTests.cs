@@ -49,6 +49,19 @@ namespace Tests
             // back by about the same turn
             Assert.InRange(s.rt, 0.5f, 2f);
 
+            // a slow mouse drag, 10 px a frame from 100 to 400, is followed frame by frame
+            Application.isMobilePlatform = false;
+            float from = s.rt;
+            for (int i = 0; i <= 30; i++)
+            {
+                Mouse(100 + 10 * i, true);
+                EngineHost.Frame(0.02f);
+            }
+            Mouse(400, false);
+            Run(1.5f);
+            // speed over the drag's last 0.3 s; from the press it would turn about 2.5
+            Assert.InRange(s.rt - from, 0.3f, 1.2f);
+
             bool fired = false;
             TimerMgr.Register(EventsMgr.Ex_unRegist, 0.1f, () => fired = true);
             Object.Destroy(s.gameObject);

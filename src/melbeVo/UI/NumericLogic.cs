@@ -17,6 +17,7 @@ namespace melbeVo.UI
         private int _nowValue = 0;
         private bool _isAdd = true;
         private float parameter = 0;
+        private int _latestRun = 0;
 
         public NumericLogic()
         {
@@ -73,8 +74,11 @@ namespace melbeVo.UI
             }
 
 
-            // In both modes endValue is the final number to show.
+            // In both modes endValue is the final number to show. It is kept at once, so a call
+            // made while this run goes on counts from it, and this run stops at its next tick.
             var endValue = cur + dis;
+            _nowValue = endValue;
+            var run = ++_latestRun;
             var fragment = 0;
             var absDis = Mathf.Abs(dis);
             // Step grows with the size of the change. For example, a change of 250 uses step 40,
@@ -157,6 +161,10 @@ namespace melbeVo.UI
 
                 var waitTimes = 0.01f;
                 yield return new WaitForSeconds(waitTimes);
+                if (run != _latestRun)
+                {
+                    yield break;
+                }
                 fragment++;
                 // Holds the remaining tick count, which the next run reuses.
                 parameter = waitTime - fragment;

@@ -95,7 +95,6 @@ public class AnimationClass : MonoBehaviour
             image.enabled = true;
             if (index >= count && count == 0)
             {
-                isplaying = true;
                 isStoping = false;
                 Ini(time, name, m_isloop);
             }

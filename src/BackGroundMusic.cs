@@ -325,10 +325,7 @@ public class BackGroundMusic : MonoBehaviour
             else
             {
                 // A reused source is stopped, which cuts off the sound it was playing.
-                if (effectDic[key] != null)
-                {
-                    effectDic[key].Stop();
-                }
+                effectDic[key].Stop();
             }
 
             //检查当前是否开启静音
@@ -395,10 +392,7 @@ public class BackGroundMusic : MonoBehaviour
         }
         else
         {
-            if (effectDic[key] != null)
-            {
-                effectDic[key].Stop();
-            }
+            effectDic[key].Stop();
         }
 
         try
@@ -449,10 +443,7 @@ public class BackGroundMusic : MonoBehaviour
         }
         else
         {
-            if (effectDic[key] != null)
-            {
-                effectDic[key].Stop();
-            }
+            effectDic[key].Stop();
 
         }
         try

@@ -18,8 +18,6 @@ public class UGUItools
 
     public const string Path_img = "";
     #endregion
-    #region source 序列
-    #endregion
 
 
     #region ssource
@@ -622,28 +620,25 @@ public class UGUItools
 
         var image_texture = loadUniqueTex(sourcePath);
         var i = 0;
-        if (_combSource_rowFirst.Count <= 0)
+        for (int _row = 0; _row < row; _row++)
         {
-            for (int _row = 0; _row < row; _row++)
+            for (int _col = col - 1; _col >= 0; _col--)
             {
-                for (int _col = col - 1; _col >= 0; _col--)
-                {
-                    // Cells are cut with integer division. With a 512x256 sheet, rowCol (4,2) and
-                    // zero offset, each cell is 128x128, and the first cell made (row 0, col 3)
-                    // starts at (384,0). Texture rects count from the bottom-left, so row 0 is the
-                    // bottom row. Any remainder is dropped: 500 px over 3 columns gives 166 px
-                    // cells and 2 unused pixels.
-                    Rect t_rect = new Rect((image_texture.width + (int)offset.x) / col * _col, (image_texture.height + (int)offset.y) / row * _row,
+                // Cells are cut with integer division. With a 512x256 sheet, rowCol (4,2) and
+                // zero offset, each cell is 128x128, and the first cell made (row 0, col 3)
+                // starts at (384,0). Texture rects count from the bottom-left, so row 0 is the
+                // bottom row. Any remainder is dropped: 500 px over 3 columns gives 166 px
+                // cells and 2 unused pixels.
+                Rect t_rect = new Rect((image_texture.width + (int)offset.x) / col * _col, (image_texture.height + (int)offset.y) / row * _row,
 
-                    (image_texture.width + (int)offset.x) / col
-                     , (image_texture.height + (int)offset.y) / row);
+                (image_texture.width + (int)offset.x) / col
+                 , (image_texture.height + (int)offset.y) / row);
 
-                    Sprite t_sprite = Sprite.Create(image_texture, t_rect, new Vector2(0.0f, 0.0f));
-                    t_sprite.name = i.ToString();
-                    _combSource_rowFirst.Add(t_sprite);
-                    DebugTool.LogYellow("row=" + _row + "  col=" + _col);
-                    i++;
-                }
+                Sprite t_sprite = Sprite.Create(image_texture, t_rect, new Vector2(0.0f, 0.0f));
+                t_sprite.name = i.ToString();
+                _combSource_rowFirst.Add(t_sprite);
+                DebugTool.LogYellow("row=" + _row + "  col=" + _col);
+                i++;
             }
         }
 
@@ -728,25 +723,22 @@ public class UGUItools
 
 
             var i = 0;
-            if (_combSource_colFirst.Count <= 0)
+            for (int _row = 0; _row < row; _row++)
             {
-                for (int _row = 0; _row < row; _row++)
+                for (int _col = col - 1; _col >= 0; _col--)
                 {
-                    for (int _col = col - 1; _col >= 0; _col--)
-                    {
-                        // Same grid slicing and ordering as the path-based overload. Any exception
-                        // during setup is logged instead of thrown.
-                        Rect t_rect = new Rect((tex.width + (int)offset.x) / col * _col, (tex.height + (int)offset.y) / row * _row,
+                    // Same grid slicing and ordering as the path-based overload. Any exception
+                    // during setup is logged instead of thrown.
+                    Rect t_rect = new Rect((tex.width + (int)offset.x) / col * _col, (tex.height + (int)offset.y) / row * _row,
 
-                            (tex.width + (int)offset.x) / col
-                            , (tex.height + (int)offset.y) / row);
+                        (tex.width + (int)offset.x) / col
+                        , (tex.height + (int)offset.y) / row);
 
-                        Sprite t_sprite = Sprite.Create(tex, t_rect, new Vector2(0.0f, 0.0f));
-                        t_sprite.name = i.ToString();
-                        _combSource_colFirst.Add(t_sprite);
-                        DebugTool.LogYellow("row=" + _row + "  col=" + _col);
-                        i++;
-                    }
+                    Sprite t_sprite = Sprite.Create(tex, t_rect, new Vector2(0.0f, 0.0f));
+                    t_sprite.name = i.ToString();
+                    _combSource_colFirst.Add(t_sprite);
+                    DebugTool.LogYellow("row=" + _row + "  col=" + _col);
+                    i++;
                 }
             }
             _combSource_colFirst.Sort(new Comparison<Sprite>((Sprite a, Sprite b) =>

@@ -13,7 +13,7 @@ public class NoticeFlow : ViewBasic
 {
     private Text content;
     private Image bg;
-    private Image boomtip;
+    private Image noticeImg;
     public static Action noticeFinish;
     private INoticeVO data;
 
@@ -39,7 +39,7 @@ public class NoticeFlow : ViewBasic
         var img = transform.Find("img_notice");
         if (img != null)
         {
-            boomtip = img.GetComponent<Image>();
+            noticeImg = img.GetComponent<Image>();
         }
     }
     /// <summary>
@@ -52,8 +52,8 @@ public class NoticeFlow : ViewBasic
             if (this.content != null)
             {
                 // A zero-duration fade restores full alpha after the previous notice faded out.
-                if (boomtip != null)
-                    boomtip.CrossFadeAlpha(1, 0, false);
+                if (noticeImg != null)
+                    noticeImg.CrossFadeAlpha(1, 0, false);
                 bg.CrossFadeAlpha(1, 0, false);
                 content.CrossFadeAlpha(1, 0, false);
                 //边框不消失
@@ -69,7 +69,7 @@ public class NoticeFlow : ViewBasic
                     //当播放持续时长很短,来不及施放滚动协程,弹窗会残留
                     TimerMgr.Register("random_noticeConten" + UnityEngine.Random.Range(0, 1f), 3, delegate
                     {
-                        closendoAnAnimationBeforeClose();
+                        fadeOutBeforeClose();
                     });
                 }
             }
@@ -81,11 +81,11 @@ public class NoticeFlow : ViewBasic
     /// 协程拼接字符替换text滚动
     /// </summary>
     /// <returns></returns>
-    IEnumerator move(string a)
+    IEnumerator move(string text)
     {
         // Trailing spaces let the text scroll fully out. A 40-character notice gives 72 characters
         // and k = 40 windows, taking 3 + 39 * 0.2 = 10.8 s.
-        var s = a + "                                ".PadRight(32, '\0');
+        var s = text + "                                ".PadRight(32, '\0');
         int i = 0, k = s.Length - 32;
         for (; i < k; i++)
         {
@@ -105,7 +105,7 @@ public class NoticeFlow : ViewBasic
         print("内容是:" + i + "k:" + k);
         if (i >= k)
         {
-            closendoAnAnimationBeforeClose();
+            fadeOutBeforeClose();
         }
     }
 
@@ -121,15 +121,15 @@ public class NoticeFlow : ViewBasic
     }
 
     //关闭前播放动画
-    private void closendoAnAnimationBeforeClose()
+    private void fadeOutBeforeClose()
     {
         // The random key keeps this timer apart from other fades.
-        string nodelaykey = "random" + UnityEngine.Random.Range(0f, 1f);
-        if (boomtip != null)
-            boomtip.CrossFadeAlpha(0, 0.3f, false);
+        string fadeKey = "random" + UnityEngine.Random.Range(0f, 1f);
+        if (noticeImg != null)
+            noticeImg.CrossFadeAlpha(0, 0.3f, false);
         bg.CrossFadeAlpha(0, 0.3f, false);
         content.CrossFadeAlpha(0, 0.3f, false);
-        TimerMgr.Register(nodelaykey, 0.3f, delegate
+        TimerMgr.Register(fadeKey, 0.3f, delegate
         {
             // noticeFinish is static, so every NoticeFlow fires the same handler after its 0.3 s
             // fade.

@@ -18,9 +18,9 @@ public class BackGroundMusic : MonoBehaviour
     public static bool _silenceBGsound = false;
     public static bool _silenceEffectSound = false;
     /// <summary>
-    /// true selects the AudioClip path in step1, false selects the bundle path.
+    /// true selects the AudioClip path in playSetBgSound, false selects the bundle path.
     /// </summary>
-    static bool isAssetsBundle = true;
+    static bool isAudioClip = true;
 
     public bool silenceBGsound
     {
@@ -85,7 +85,7 @@ public class BackGroundMusic : MonoBehaviour
         instance.m_bgSound = bgSoundPath;
         // The clip is only played by Start, so calling this after Start has run changes nothing
         // audible.
-        isAssetsBundle = true;
+        isAudioClip = true;
     }
     public static void SettingBgMusicFromBundle(string bundle_audio, string bgSoundName)
     {
@@ -99,7 +99,7 @@ public class BackGroundMusic : MonoBehaviour
         }
         instance.m_asset_audioName = bgSoundName;
         instance.m_bundle_audio = bundle_audio;
-        isAssetsBundle = false;
+        isAudioClip = false;
     }
 
     void Start()
@@ -112,10 +112,10 @@ public class BackGroundMusic : MonoBehaviour
             sourceSound = gameObject.AddComponent<AudioSource>();
         }
         instance = this;
-        StartCoroutine(step1(instance));
+        StartCoroutine(playSetBgSound(instance));
     }
 
-    IEnumerator step1(BackGroundMusic snd)
+    IEnumerator playSetBgSound(BackGroundMusic snd)
     {
         // Waits one frame before choosing which source to play.
         yield return snd;
@@ -123,7 +123,7 @@ public class BackGroundMusic : MonoBehaviour
         {
             // If no clip is set, this falls through to the bundle path even when the clip setter
             // was used.
-            if (isAssetsBundle && m_bgSound != null)
+            if (isAudioClip && m_bgSound != null)
             {
                 BackGroundMusic.instance.PlayBgSound(m_bgSound);
             }
@@ -261,7 +261,7 @@ public class BackGroundMusic : MonoBehaviour
     /// Rotates a suffix onto the object name so that overlapping effects get separate AudioSources.
     /// It is shared by all callers.
     /// </summary>
-    static int speedCount = 0;
+    static int combineIndex = 0;
 
     //每次程序重启之后，需要把之前生成的音频文件删除掉
     public static void CleanEffectSoundDic()
@@ -308,10 +308,10 @@ public class BackGroundMusic : MonoBehaviour
         if (CombinePlay)
         {
             // Cycles the suffixes 0 to 4, giving up to five sources per object name.
-            if (speedCount > 4)
-                speedCount = 0;
-            key = key + speedCount;
-            speedCount++;
+            if (combineIndex > 4)
+                combineIndex = 0;
+            key = key + combineIndex;
+            combineIndex++;
         }
 
         try
@@ -380,10 +380,10 @@ public class BackGroundMusic : MonoBehaviour
         string key = obj.name;
         if (CombinePlay)
         {
-            if (speedCount > 4)
-                speedCount = 0;
-            key = key + speedCount;
-            speedCount++;
+            if (combineIndex > 4)
+                combineIndex = 0;
+            key = key + combineIndex;
+            combineIndex++;
         }
         if (!effectDic.ContainsKey(key) || effectDic[key] == null)
         {
@@ -431,10 +431,10 @@ public class BackGroundMusic : MonoBehaviour
         {
             // Only suffixes 0 and 1 are used here, but the counter is shared with the other
             // overloads, so a suffix left above 1 by them is reset to 0.
-            if (speedCount > 1)
-                speedCount = 0;
-            key = key + speedCount;
-            speedCount++;
+            if (combineIndex > 1)
+                combineIndex = 0;
+            key = key + combineIndex;
+            combineIndex++;
         }
         if (!effectDic.ContainsKey(key) || effectDic[key] == null)
         {

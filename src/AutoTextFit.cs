@@ -19,7 +19,7 @@ public class AutoTextFit : AutoTextFitBase
     private RectTransform msgBox = null;
     private RectTransform parent;
     private TimerLogic msgHideTimer;
-    private Action del;
+    private Action endCall;
     private int tempMsgBoxType;
     private bool tempfixeable;
 
@@ -68,7 +68,7 @@ public class AutoTextFit : AutoTextFitBase
     /// <summary>
     /// 简易显示弹窗的自动隐藏管理器
     /// </summary>
-    private void simpledMsgBoxAutoHideDeamon()
+    private void simpleMsgBoxAutoHideDaemon()
     {
         // The random suffix keeps this key apart from other open boxes' timers. The timer calls
         // display.
@@ -94,7 +94,7 @@ public class AutoTextFit : AutoTextFitBase
     public void UpdateMSG(string content, int msgType, bool typeEffect = true, bool fixeable = false, Action endCall = null)
     {
         // display runs endCall once and then clears it.
-        this.del = endCall;
+        this.endCall = endCall;
         this.tempMsgBoxType = msgType;
         this.tempfixeable = fixeable;
         // msgType 0 gets one offset entry and any other value gets two.
@@ -147,7 +147,7 @@ public class AutoTextFit : AutoTextFitBase
             // Only small boxes auto-hide. Nothing here hides titled boxes.
             if (msgType == 0)
             {
-                simpledMsgBoxAutoHideDeamon();
+                simpleMsgBoxAutoHideDaemon();
             }
             //显示确认按钮
             if (this.confirmBtn != null)
@@ -177,14 +177,14 @@ public class AutoTextFit : AutoTextFitBase
         {
             setSize(labels.text, false, tempfixeable);
         }
-        if (del != null)
+        if (endCall != null)
         {
-            del();
-            del = null;
+            endCall();
+            endCall = null;
         }
         // This hides the parent on a second timer after display has resized the box and run the
         // callback.
-        var switchTimer = TimerMgr.Register("SimpleMsgBoxDeamonHide" + UnityEngine.Random.Range(0, 1f), 1, delegate
+        TimerMgr.Register("SimpleMsgBoxDeamonHide" + UnityEngine.Random.Range(0, 1f), 1, delegate
         {
             if (parent != null)
             {

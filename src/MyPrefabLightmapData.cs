@@ -7,7 +7,7 @@ public class MyPrefabLightmapData : MonoBehaviour
 	public Texture2D[] m_LightmapFars;
 	public Texture2D[] m_LightmapNears;
     public int identy = -1;
-    int lastidendy  = -1;
+    int lastIdenty = -1;
     /// <summary>
     /// Applies the baked lightmaps once when the object starts.
     /// </summary>
@@ -18,10 +18,10 @@ public class MyPrefabLightmapData : MonoBehaviour
     void Update()
     {
         // Reapplies whenever identy changes at runtime or in the editor.
-        if (identy != lastidendy)
+        if (identy != lastIdenty)
         {
             PrefabLightMapReadTool.AddLightmap(this, identy);
-            lastidendy = identy;
+            lastIdenty = identy;
         }
     }
 }

@@ -30,7 +30,7 @@ public class Scroller : SceneBasic
 
     private float beforeSecond;
 
-    private float tt;
+    private float pressY;
     private void initAngle()
     {
         base2 = GameObject.Find("base2");
@@ -61,8 +61,7 @@ public class Scroller : SceneBasic
     {
 
         // A press over these UI elements is ignored so it does not turn the object.
-        bool reslut = UGUItools.RayOverUI("login", "bind");
-        if (reslut.Equals(true))
+        if (UGUItools.RayOverUI("login", "bind"))
         {
             return;
         }
@@ -79,7 +78,7 @@ public class Scroller : SceneBasic
                 if (touch.phase == TouchPhase.Began)
                 {
                     scrollStart = true;
-                    tt = now = Input.GetTouch(0).position.y;
+                    pressY = now = Input.GetTouch(0).position.y;
                 }
 
                 if (Input.GetTouch(0).phase == TouchPhase.Moved)
@@ -102,7 +101,7 @@ public class Scroller : SceneBasic
             if (Input.GetMouseButtonDown(0))
             {
                 scrollStart = true;
-                tt = now = Input.mousePosition.y;
+                pressY = now = Input.mousePosition.y;
             }
 
             // A press made here keeps the drag going, and its position is followed each frame.
@@ -122,7 +121,7 @@ public class Scroller : SceneBasic
 
         if (scrollStart)
         {
-            before = tt;
+            before = pressY;
             beforeSecond = Time.time;
             scrolling = true;
         }

@@ -28,7 +28,7 @@ namespace AssetBundles
                 return false;
             }
 
-            bool reslut = false;
+            bool result = false;
 
             AssetBundleVO bundle = AssetBundleManager.GetBundle(m_AssetBundleName, out m_DownloadingError);
             if (bundle != null)
@@ -36,7 +36,7 @@ namespace AssetBundles
                 if (m_IsAdditive)
                 {
                     m_levlRequest = SceneManager.LoadSceneAsync(m_LevelName, LoadSceneMode.Additive);
-                    reslut = true;
+                    result = true;
                 }
                 else
                 {
@@ -51,10 +51,10 @@ namespace AssetBundles
             else
             {
                 // With no bundle, Update returns true and keeps the operation updating.
-                reslut = true;
+                result = true;
             }
 
-            return reslut;
+            return result;
         }
 
         public override bool IsDone()

@@ -132,9 +132,9 @@ namespace melbeVo.UI
             m_canvas = canvas;
         }
 
-        IEnumerator FlyRoutine(MonoBehaviour a)
+        IEnumerator FlyRoutine(MonoBehaviour mono)
         {
-            if (!a.isActiveAndEnabled)
+            if (!mono.isActiveAndEnabled)
             {
                 DebugTool.LogRed("当前不能协程");
                 yield break;
@@ -171,7 +171,7 @@ namespace melbeVo.UI
                 // Each wait roughly matches one hop of UpdateJump; after every wait the routine
                 // stops if the owner is disabled or the camera was cleared.
                 yield return new WaitForSeconds(0.315f);
-                if (!a.isActiveAndEnabled)
+                if (!mono.isActiveAndEnabled)
                     yield break;
                 if (s_camera == null)
                 {
@@ -180,7 +180,7 @@ namespace melbeVo.UI
                 m_offsetX = m_offsetX + 0.0005f;
                 ResetJump();
                 yield return new WaitForSeconds(0.315f);
-                if (!a.isActiveAndEnabled)
+                if (!mono.isActiveAndEnabled)
                     yield break;
                 if (s_camera == null)
                 {
@@ -189,7 +189,7 @@ namespace melbeVo.UI
                 m_offsetX = m_offsetX + 0.000001f;
                 ResetJump();
                 yield return new WaitForSeconds(0.3f);
-                if (!a.isActiveAndEnabled)
+                if (!mono.isActiveAndEnabled)
                     yield break;
                 if (s_camera == null)
                 {
@@ -198,7 +198,7 @@ namespace melbeVo.UI
                 // Hops stop here, and the icon pauses before flying.
                 m_isJumping = false;
                 yield return new WaitForSeconds(0.2f);
-                if (!a.isActiveAndEnabled)
+                if (!mono.isActiveAndEnabled)
                     yield break;
                 if (s_camera == null)
                 {
@@ -226,12 +226,12 @@ namespace melbeVo.UI
             // is (2.24 - 3.75t)t; it comes back to zero at t near 0.6, reached after about 0.3 s
             // because time runs at double speed.
             m_height = (m_initSpeed - m_gravity * m_time * 1.5f) * m_time;
-            float num2 = m_startY + m_height;
+            float y = m_startY + m_height;
             if (m_particalTran != null)
             {
                 // The x offset is added every frame, so the sideways drift grows with frame count,
                 // not with time.
-                m_particalTran.position = new Vector3(m_particalTran.position.x + m_offsetX, num2, m_particalTran.position.z);
+                m_particalTran.position = new Vector3(m_particalTran.position.x + m_offsetX, y, m_particalTran.position.z);
             }
         }
 
@@ -249,10 +249,8 @@ namespace melbeVo.UI
         }
 
 
-        void FlyToTarget(Transform a, Transform b, float height = 5)
+        void FlyToTarget(Transform particalTran, Transform targetTran, float height = 5)
         {
-            var targetTran = b;
-            var particalTran = a;
             if (targetTran == null || particalTran == null || s_camera == null)
             {
                 if (particalTran != null)

@@ -17,8 +17,8 @@ public class Memory
     {
         int count = 0;
         byte[] result = new byte[arr.Length];
-        int count2 = arr.Length;
-        int count3 = 0;
+        int total = arr.Length;
+        int picked = 0;
         int randomPos = 0;
         int i = 0;
         // Partial Fisher-Yates: each pass picks from the first `left` unpicked slots, then fills
@@ -28,15 +28,15 @@ public class Memory
         do
         {
             count++;
-            int left = count2 - count3;
+            int left = total - picked;
             randomPos = UnityEngine.Random.Range(0, left);
             result[i++] = arr[randomPos];
-            count3++;
+            picked++;
             // With arr = {a,b,c} and randomPos 0, a is taken and c moves to slot 0, leaving {c,b}
             // as the candidates.
             arr[randomPos] = arr[left - 1];
         }
-        while (count3 < count2);
+        while (picked < total);
         return result;
     }
     /// <summary>
@@ -124,8 +124,7 @@ public class Memory
         {
             sourceList.RemoveAt(index);
         }
-        sourceArr = sourceList.ToArray();
-        return sourceArr;
+        return sourceList.ToArray();
     }
     /// <summary>
     /// 删除特定数组里的元素
@@ -149,8 +148,7 @@ public class Memory
                 }
             }
         }
-        mainArr = mainList.ToArray();
-        return mainArr;
+        return mainList.ToArray();
     }
     /// <summary>
     /// 从非托管中复制内存

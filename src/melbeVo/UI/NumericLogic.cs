@@ -16,7 +16,7 @@ namespace melbeVo.UI
         private string _str = "";
         private int _nowValue = 0;
         private bool _isAdd = true;
-        private float parameter = 0;
+        private float _ticksLeft = 0;
         private int _latestRun = 0;
 
         public NumericLogic()
@@ -117,13 +117,13 @@ namespace melbeVo.UI
                 step = 4;
             }
 
-            var waitTime = Mathf.Ceil((float)absDis / step);
+            var ticks = Mathf.Ceil((float)absDis / step);
             var p = 0f;
 
             // Ticks left over from an earlier run extend this run's tick limit.
-            if (parameter > 0) p = parameter;
+            if (_ticksLeft > 0) p = _ticksLeft;
 
-            while (((cur >= 0 && fragment < waitTime + p)))
+            while (cur >= 0 && fragment < ticks + p)
             {
                 if (dis > 0)
                 {
@@ -159,15 +159,14 @@ namespace melbeVo.UI
 
                 tt.text = cur + _str;
 
-                var waitTimes = 0.01f;
-                yield return new WaitForSeconds(waitTimes);
+                yield return new WaitForSeconds(0.01f);
                 if (run != _latestRun)
                 {
                     yield break;
                 }
                 fragment++;
                 // Holds the remaining tick count, which the next run reuses.
-                parameter = waitTime - fragment;
+                _ticksLeft = ticks - fragment;
             }
 
             _nowValue = cur;

@@ -703,7 +703,7 @@ namespace AssetBundles
             {
                 int progressPercentNum = (int)(download.progress * 100);
 
-                Update_new = false;
+                s_UpdateLoaded = false;
                 string updateStr = "";
                 // Progress is reported only while strictly between 0 and 100 percent, and never
                 // for the manifest bundle, which is named after the platform. Example: with
@@ -712,7 +712,7 @@ namespace AssetBundles
                 if (progressPercentNum > 0 && progressPercentNum < 100 && !selfDownloadingBundle.Equals(Utility.m_Platform))
                 {
                     updateStr = string.Format("正在下载第{0}/{1}个资源包---{2} {3}%", curAllowResLen - mDownloadQueue.Count, curAllowResLen, selfDownloadingBundle, progressPercentNum);
-                    float updateLenProgress = ((float)curAllowResLen - mDownloadQueue.Count) / curAllowResLen;
+                    float updateLenProgress = (curAllowResLen - mDownloadQueue.Count) / curAllowResLen;
                     EventHandle(new object[] { updateStr, updateLenProgress });
                 }
 
@@ -782,15 +782,15 @@ namespace AssetBundles
 
                         }
 
-                        // Update_new becomes true only on the frame the last queued bundle
+                        // s_UpdateLoaded becomes true only on the frame the last queued bundle
                         // finishes, and the next frame with an active download resets it.
                         // checkABloaded therefore reports that single moment.
                         if (mDownloadQueue.Count < 1 && s_InitManagerComplete && !LoadingScene.isloadingScene && selfDownloadingBundle != Utility.m_Platform)
                         {
-                            Update_new = true;
-                            Update_i %= 3;
+                            s_UpdateLoaded = true;
+                            s_WaitStrIndex %= WaitStrs.Length;
                             EventHandle(new object[] { "资源准备中", false });
-                            Update_i++;
+                            s_WaitStrIndex++;
 
                         }
 
@@ -802,7 +802,7 @@ namespace AssetBundles
         }
 
         #region 进度汇报
-        static int Update_i = 0;
+        static int s_WaitStrIndex = 0;
         /// <summary>
         /// Progress events are suppressed when showLoadingProgress is false.
         /// </summary>
@@ -851,13 +851,13 @@ namespace AssetBundles
                 }
             }
         }
-        static bool Update_new = false;//当前更新是否加载完毕。
+        static bool s_UpdateLoaded = false;//当前更新是否加载完毕。
         static string selfDownloadingBundle = "";
         static string[] WaitStrs = { "资源准备中.", "资源准备中..", "资源准备中..." };
 
         public static bool checkABloaded()
         {
-            return Update_new;
+            return s_UpdateLoaded;
         }
         #region 加载资源
 

@@ -20,7 +20,7 @@ public class UGUItools
     #endregion
 
 
-    #region ssource
+    #region source
     /// <summary>
     /// 存储用到的贴图
     /// </summary>
@@ -185,27 +185,23 @@ public class UGUItools
     /// <typeparam name="T">The 1st type parameter.</typeparam>
     public static void LoadAssetByAssetBundle<T>(string assetBundleName, string assetName, Action<T> callback) where T : UnityEngine.Object
     {
-        var assetBundleNames = assetBundleName;
-        var assetNames = assetName;
-        var callbacks = callback;
         // An empty asset name is logged and nothing is loaded.
-        if(string.IsNullOrEmpty(assetNames))
+        if(string.IsNullOrEmpty(assetName))
         {
-            DebugTool.LogError("cant not load resource from asset bundle = "+ assetBundleNames);
+            DebugTool.LogError("cant not load resource from asset bundle = "+ assetBundleName);
             return;
         }
         // The callback runs only when the asset is found; otherwise the miss is logged and the
         // callback is never called.
-        AssetBundleManager.StartCoroutine(AssetBundleManager.CoroutineLoadAsset(assetBundleNames, assetNames, typeof(T), (p) =>
+        AssetBundleManager.StartCoroutine(AssetBundleManager.CoroutineLoadAsset(assetBundleName, assetName, typeof(T), (p) =>
         {
-            var request = p;
-            var asset = request.GetAsset<T>();
-            if(asset!=null && callbacks != null)
+            var asset = p.GetAsset<T>();
+            if(asset!=null && callback != null)
             {
-                callbacks(asset);
+                callback(asset);
                 return;
             }
-            DebugTool.LogError("LoadAssetByAssetBundle not found :" + assetNames + "  in  asset bundle:" + assetBundleNames);
+            DebugTool.LogError("LoadAssetByAssetBundle not found :" + assetName + "  in  asset bundle:" + assetBundleName);
         }), "");
     }
     /// <summary>
@@ -448,7 +444,7 @@ public class UGUItools
     public static T loadAssets<T>(string prefab_pathName) where T : UnityEngine.Object
     {
         // A null path is turned into an empty string, so Resources.Load never receives null.
-        return Resources.Load<T>(prefab_pathName??"") as T;
+        return Resources.Load<T>(prefab_pathName??"");
     }
 
     /// <summary>
@@ -614,7 +610,7 @@ public class UGUItools
         // Each call cuts its own frames, so images that play at once keep their own.
         List<Sprite> _combSource_rowFirst = new List<Sprite>();  //合成序列图片
         int index = (int)fromToIndex.x;
-        float ootime = 1;
+        float frameTime = 1;
         int row = (int)rowCol.y;
         int col = (int)rowCol.x;
 
@@ -673,13 +669,13 @@ public class UGUItools
             // sprite count on the first tick.
             addSprite(_combSource_rowFirst[index], image);
 
-            // ootime starts at 1 and drains by deltaTime*frameSpeed, so each frame is held for
+            // frameTime starts at 1 and drains by deltaTime*frameSpeed, so each frame is held for
             // about 1/frameSpeed seconds. With frameSpeed 10, that is about 0.1 s per frame.
-            ootime -= Time.deltaTime * frameSpeed;
-            if (ootime < 0)
+            frameTime -= Time.deltaTime * frameSpeed;
+            if (frameTime < 0)
             {
                 index++;
-                ootime = 1;
+                frameTime = 1;
             }
             //最后一帧 若为0, ——>总序列帧数
             var lastFrameIndex = (int)fromToIndex.y;
@@ -715,9 +711,9 @@ public class UGUItools
     {
         try
         {
-            List<Sprite> _combSource_colFirst = new List<Sprite>();  //合成序列图片
+            List<Sprite> _combSource_rowFirst = new List<Sprite>();  //合成序列图片
             int index = (int)fromToIndex.x;
-            float ootime = 1;
+            float frameTime = 1;
             int row = (int)rowCol.y;
             int col = (int)rowCol.x;
 
@@ -736,12 +732,12 @@ public class UGUItools
 
                     Sprite t_sprite = Sprite.Create(tex, t_rect, new Vector2(0.0f, 0.0f));
                     t_sprite.name = i.ToString();
-                    _combSource_colFirst.Add(t_sprite);
+                    _combSource_rowFirst.Add(t_sprite);
                     DebugTool.LogYellow("row=" + _row + "  col=" + _col);
                     i++;
                 }
             }
-            _combSource_colFirst.Sort(new Comparison<Sprite>((Sprite a, Sprite b) =>
+            _combSource_rowFirst.Sort(new Comparison<Sprite>((Sprite a, Sprite b) =>
             {
                 int va = int.Parse(a.name);
                 int vb = int.Parse(b.name);
@@ -762,19 +758,19 @@ public class UGUItools
             FrameAction.Register(image.name, () =>
             {
                 DebugTool.Log(index);
-                addSprite(_combSource_colFirst[index], image);
+                addSprite(_combSource_rowFirst[index], image);
 
-                ootime -= Time.deltaTime * frameSpeed;
-                if (ootime < 0)
+                frameTime -= Time.deltaTime * frameSpeed;
+                if (frameTime < 0)
                 {
                     index++;
-                    ootime = 1;
+                    frameTime = 1;
                 }
                 //最后一帧 若为0, ——>总序列帧数
                 var lastFrameIndex = (int)fromToIndex.y;
                 if (lastFrameIndex == 0)
                 {
-                    lastFrameIndex = _combSource_colFirst.Count - 1;
+                    lastFrameIndex = _combSource_rowFirst.Count - 1;
                 }
                 if (index > lastFrameIndex)
                 {
@@ -844,7 +840,7 @@ public class UGUItools
         {
             if (GameObject.Find(rootcanvas) != null)
             {
-                dicCanvas[(rootcanvas)] = GameObject.Find(rootcanvas);
+                dicCanvas[rootcanvas] = GameObject.Find(rootcanvas);
             }
             else
             {
@@ -853,7 +849,7 @@ public class UGUItools
             }
         }
 
-        return dicCanvas[(rootcanvas)];
+        return dicCanvas[rootcanvas];
     }
 
     // up down mid
@@ -892,7 +888,7 @@ public class UGUItools
         {
             if (GameObject.Find(rootcanvas) != null)
             {
-                dicCanvas[(rootcanvas)] = GameObject.Find(rootcanvas);
+                dicCanvas[rootcanvas] = GameObject.Find(rootcanvas);
             }
             else
             {
@@ -903,7 +899,7 @@ public class UGUItools
         }
 
         // Returns null when the object is found but has no Canvas component.
-        return dicCanvas[(rootcanvas)].GetComponent<Canvas>();
+        return dicCanvas[rootcanvas].GetComponent<Canvas>();
     }
 
     /// <summary>
@@ -1107,9 +1103,9 @@ public class UGUItools
     {
         LightmapData[] lightmaps = LightmapSettings.lightmaps;
         LightmapData data=new LightmapData();
-        var texreeer = lightmapAsset.lightmapFar[lightmapIndex];
-        DebugTool.LogYellow(texreeer);
-        data.lightmapFar = texreeer;
+        var farTex = lightmapAsset.lightmapFar[lightmapIndex];
+        DebugTool.LogYellow(farTex);
+        data.lightmapFar = farTex;
         // Only slot 0 is replaced, and only its far lightmap is set. The scene must already have
         // at least one lightmap slot.
         lightmaps[0] = data;

@@ -173,7 +173,7 @@ public class Scroller : SceneBasic
         // The slow-down callback is registered under Ex_unRegist, which GameOnDestroy unregisters.
         TimerMgr.Register(EventsMgr.Ex_unRegist, 0.8f, null, () =>
         {
-            ZCampToBefore(timeNode.v, timeNode.nowTime, timeNode.deceleration, timeNode.dir);
+            DecelerateColumn(timeNode.v, timeNode.nowTime, timeNode.deceleration, timeNode.dir);
         }, null);
     }
 
@@ -187,7 +187,7 @@ public class Scroller : SceneBasic
 
     public float destinationAngle = -187;
 
-    void ZCampToBefore(float speed, float startTime, float deceleration, float dir)
+    void DecelerateColumn(float speed, float startTime, float deceleration, float dir)
     {
         // A new drag stops the slow-down turn.
         if (scrolling)

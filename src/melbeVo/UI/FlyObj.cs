@@ -265,7 +265,7 @@ namespace melbeVo.UI
             // The arc centre is the midpoint of start and target, pushed by a random x in -5..5
             // and y in -1..1; subtracting -2.5 in z moves it 2.5 units further along z.
             pos = pos - new Vector3(m_randomX, m_randomY, -2.5f);
-            var obj = position - pos;
+            var startOffset = position - pos;
             // The target is taken relative to the arc centre and turned into screen space once, so
             // the end point is fixed when the flight starts and does not follow later target
             // moves.
@@ -313,7 +313,7 @@ namespace melbeVo.UI
                 // shifted back on the next line; the factor 1.5 makes the arc finish after about
                 // 0.67 s, and Slerp clamps t at 1 so the icon then rests at the target until the 1
                 // s timer ends.
-                particalTran.position = Vector3.Slerp(obj, s_camera.ScreenToWorldPoint(new Vector3(targetpoint.x, targetpoint.y + height, targetpoint.z - 0.1f)), 1.5f * m_flyTime);
+                particalTran.position = Vector3.Slerp(startOffset, s_camera.ScreenToWorldPoint(new Vector3(targetpoint.x, targetpoint.y + height, targetpoint.z - 0.1f)), 1.5f * m_flyTime);
                 particalTran.position += pos;
                 m_lastPos = particalTran.position;
             });

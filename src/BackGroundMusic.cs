@@ -520,14 +520,14 @@ public class BackGroundMusic : MonoBehaviour
     {
         foreach (string key in effectKeysOf(obj))
         {
-            AudioSource sds = effectDic[key];
+            AudioSource snd = effectDic[key];
             //静音状态下强制音量为0
             if (silenceEffectSound)
             {
-                sds.volume = 0;
+                snd.volume = 0;
                 continue;
             }
-            sds.volume = vol;
+            snd.volume = vol;
         }
     }
 

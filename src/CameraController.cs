@@ -6,7 +6,7 @@ using UnityEngine;
 public delegate void CallBack();
 
 /// <summary>
-/// Even bundle.
+/// Bundle events.
 /// </summary>
 public enum Enum_BundleEvent
 {

@@ -111,7 +111,7 @@ namespace internalPack
                 // preferred height.
                 if (labels.preferredWidth > 450)
                 {
-                    item.rectTransform.sizeDelta = new Vector2((450) + offsetVect[num].x, labels.preferredHeight + offsetVect[num].y);
+                    item.rectTransform.sizeDelta = new Vector2(450 + offsetVect[num].x, labels.preferredHeight + offsetVect[num].y);
                 }
                 else if (fixWidth)
                 {
